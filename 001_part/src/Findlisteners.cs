@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine;
+using System;
+
+[System.Serializable]
+public class Findlisteners : MonoBehaviour {
+	public void Start() {
+		AudioListener[] listeners = null;
+		listeners = UnityEngine.Object.FindObjectsOfType(typeof(AudioListener)) as AudioListener[];
+		foreach (AudioListener loopVariable in listeners) {
+			// Passing the game object as context highlights it when the log entry is clicked.
+			Debug.Log("Found: " + loopVariable.gameObject, loopVariable.gameObject);
+		} 
+	}
+}

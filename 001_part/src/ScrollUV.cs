@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine;
+using System;
+
+[System.Serializable]
+public class ScrollUV : MonoBehaviour {
+	/// <summary>
+	/// Public so the Inspector can override these 0.5 defaults per object.
+	/// </summary>
+	public float scrollSpeed_X = 0.5f;
+	public float scrollSpeed_Y = 0.5f;
+	
+	public void Update() {
+		
+	}
+}

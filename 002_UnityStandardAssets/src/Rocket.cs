@@ -1,0 +1,127 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Flies forward from the frame after enabling. Explodes on contact or when maxLifeTime runs out.
+/// </summary>
+public class Rocket : MonoBehaviour {
+
+	public GameObject explosionEffect;
+
+	public float shellSpeed;
+	public float maxLifeTime = 3;
+	public float damage;
+
+	public float explosionPower;
+	public float explosionRadius;
+
+	Vector3 hitPoint;
+	float travelledDistance;
+	bool start;
+	float lifetime;
+
+	int layerMask = 769;
+
+	void Start () {
+		explosionEffect.CreatePool (5);
+	}
+
+	void OnEnable() {
+		start = false;
+		StartCoroutine (wait ());
+	}
+
+	void OnDisable() {
+		StopAllCoroutines ();
+	}
+
+	IEnumerator wait() {
+		yield return 0;
+
+		start = true;
+
+		StartCoroutine (missleFlight ());
+	}
+
+	IEnumerator missleFlight() {
+		lifetime = 0;
+
+		while (lifetime < maxLifeTime) {
+			lifetime += Time.deltaTime;
+			yield return 0;
+		}
+
+		explode ();
+	}
+
+	IEnumerator processExplosion() {
+		yield return 0;
+		
+		explosionEffect.Spawn (transform.position, transform.rotation);
+		explode ();
+	}
+
+	void FixedUpdate() {
+		if (start) {
+			travelledDistance += shellSpeed * Time.deltaTime;
+			transform.position += transform.forward * (shellSpeed * Time.deltaTime);
+		}
+	}
+
+	void explode() {
+		Collider[] hitColliders = Physics.OverlapSphere(transform.position, explosionRadius);
+		// Root instance IDs already handled, so a character with several colliders is damaged only
+		// once.
+		List<int> hittedColliders = new List<int>();
+		foreach (var hitCollider in hitColliders) {
+			bool sameRoot = false;
+			int newInstanceID = 0;
+			try {
+				newInstanceID = hitCollider.transform.root.GetComponent<Transform>().GetInstanceID();
+			}
+			catch {
+				newInstanceID = 0;
+			}
+
+			if (hitCollider != null && hittedColliders.Contains (newInstanceID))
+				sameRoot = true;
+			
+			if (hitCollider != null && !sameRoot) {
+				hittedColliders.Add (newInstanceID);
+				
+				// Linear falloff from the root's distance. With radius 10 and distance 4, damage
+				// is scaled by 0.6. It is clamped at 0 because the root can lie outside the radius
+				// while its collider lies inside.
+				float dist = 1 - Vector3.Distance (hitCollider.transform.root.position, transform.position) / explosionRadius;
+				dist = Mathf.Max (0, dist);
+
+				Vector3 expPos = hitCollider.transform.root.position;
+
+				Vector3 dir = hitCollider.transform.position - transform.position;
+
+				RaycastHit hit;
+				// Damage applies only if the ray first reaches the same root.
+				if (Physics.Raycast (transform.position, dir, out hit, layerMask) && hit.transform.root.position == expPos) {
+					CharacterStats cs = hitCollider.transform.root.GetComponent<CharacterStats> ();
+					if (cs != null) {
+						cs.TakeDamage (damage * dist, hit.point);
+					}
+				}
+			}
+		}
+
+		hittedColliders.Clear ();
+		// Recycling runs OnDisable, which stops the remaining coroutines, so a pending timeout
+		// cannot explode the rocket again.
+		gameObject.Recycle ();
+	}
+
+	void OnCollisionEnter(Collision collision) {
+		StartCoroutine (processExplosion ());
+	}
+
+	void OnTriggerEnter(Collider other) {
+		StartCoroutine (processExplosion ());
+	}
+}
