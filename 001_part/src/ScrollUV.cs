@@ -11,6 +11,6 @@ public class ScrollUV : MonoBehaviour {
 	public float scrollSpeed_Y = 0.5f;
 	
 	public void Update() {
-		
+		GetComponent<Renderer>().material.mainTextureOffset += new Vector2(scrollSpeed_X, scrollSpeed_Y) * Time.deltaTime;
 	}
 }

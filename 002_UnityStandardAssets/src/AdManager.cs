@@ -289,6 +289,7 @@ public class AdManager : MonoBehaviour
         Chartboost.didDismissInterstitial += didDismissInterstitial;
         Chartboost.didCloseInterstitial += didCloseInterstitial;
         Chartboost.didDisplayRewardedVideo += didDisplayRewardedVideo;
+        Chartboost.shouldDisplayRewardedVideo += shouldDisplayRewardedVideo;
     }
 
     public void chartboostUnSubscribe()
@@ -300,6 +301,7 @@ public class AdManager : MonoBehaviour
         Chartboost.didDismissInterstitial -= didDismissInterstitial;
         Chartboost.didCloseInterstitial -= didCloseInterstitial;
         Chartboost.didDisplayRewardedVideo -= didDisplayRewardedVideo;
+        Chartboost.shouldDisplayRewardedVideo -= shouldDisplayRewardedVideo;
     }
 
 }
