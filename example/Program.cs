@@ -23,6 +23,7 @@ namespace Example
 				string status = Status();
 				if (status != last) Console.WriteLine("[" + Time.realtimeSinceStartup.ToString("F2", CultureInfo.InvariantCulture) + "s] " + (last = status));
 			}
+			Application.Quit();
 		}
 
 		static string Text(string name) => GameObject.Find(name)?.GetComponent<Text>().text;

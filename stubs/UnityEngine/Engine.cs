@@ -308,8 +308,8 @@ namespace UnityEngine
 				g.destroyed = true;
 				foreach (var c in g.components) c.destroyed = true;
 				objects.Remove(g);
-				behaviours.RemoveAll(b => b.gameObject == null || ReferenceEquals(b.gameObject, g));
 			}
+			behaviours.RemoveAll(b => b.destroyed);
 		}
 
 		internal static void LoadSceneNow(object scene)
