@@ -229,16 +229,7 @@ public static class Scenes
 			{
 				g.tag = "Player";
 				Add<CharacterStats>(g, c => { c.maxHealth = hp; c.deadBodyPrefab = bodySphere; c.deathEffectPrefab = boom; c.deathType = 2; });
-				Add<Ai>(g, a =>
-				{
-					a.targetTag = "Enemy";
-					a.protectableTag = "";
-					a.scanRadius = 30;
-					a.shootRadius = 11;
-					a.rotationSpeed = 90;
-					a.rescanCooldownTime = 1;
-					a.alwaysMove = true;
-				});
+				Brain(g, "Enemy", 30, 11, 90, 1);
 				g.AddComponent<PlayerController>();
 				g.AddComponent<NavMeshAgent>().speed = 4;
 				Col(g, 1);
@@ -305,16 +296,18 @@ public static class Scenes
 		}
 	}
 
-	static void Chaser(GameObject g) => Add<Ai>(g, a =>
+	static void Brain(GameObject g, string target, float scan, float shoot, float turn, float rescan) => Add<Ai>(g, a =>
 	{
-		a.targetTag = "Player";
+		a.targetTag = target;
 		a.protectableTag = "";
-		a.scanRadius = 40;
-		a.shootRadius = 10;
-		a.rotationSpeed = 60;
-		a.rescanCooldownTime = 2;
+		a.scanRadius = scan;
+		a.shootRadius = shoot;
+		a.rotationSpeed = turn;
+		a.rescanCooldownTime = rescan;
 		a.alwaysMove = true;
 	});
+
+	static void Chaser(GameObject g) => Brain(g, "Player", 40, 10, 60, 2);
 
 	static GameObject Enemy(int tier, float health, int power, int deathType, GameObject bullet, float rate, Action<GameObject> build, float barrel = 1.1f) =>
 		Host.Prefab("Enemy_" + tier, g =>

@@ -40,6 +40,17 @@ public class LevelTests : GameTest
 		return e.GetComponent<CharacterStats>();
 	}
 
+	// The player brought from full health to 5%, which opens orbital support.
+	static CharacterStats NearDeath(int crystals)
+	{
+		Level(1, crystals, quiet: true);
+		var s = Stats;
+		s.TakeDamage(50, Vector3.zero);
+		s.TakeDamage(45, Vector3.zero);
+		Assert.True(Shown("OrbitalSupportGameOverUI"));
+		return s;
+	}
+
 	static void Kill(CharacterStats c) => c.TakeDamage(10000, c.transform.position + Vector3.back);
 
 	static void Escape()
@@ -193,11 +204,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void Job15_OrbitalSupport()
 	{
-		Level(1, crystals: 2, quiet: true);
-		var s = Stats;
-		s.TakeDamage(50, Vector3.zero);
-		s.TakeDamage(45, Vector3.zero);
-		Assert.True(Shown("OrbitalSupportGameOverUI"));
+		var s = NearDeath(2);
 		GM.Repair();
 		Assert.Equal(1f, s.getHealth());
 		Assert.Equal(1, Crystals);
@@ -379,11 +386,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void Rule_OrbitalSupportOnceUntilRepaired()
 	{
-		Level(1, crystals: 1, quiet: true);
-		var s = Stats;
-		s.TakeDamage(50, Vector3.zero);
-		s.TakeDamage(45, Vector3.zero);
-		Assert.True(Shown("OrbitalSupportGameOverUI"));
+		var s = NearDeath(1);
 		GM.changeMode("game");
 		s.TakeDamage(1, Vector3.zero);
 		Assert.False(Shown("OrbitalSupportGameOverUI"));

@@ -16,7 +16,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		Material mat;
 		public Material material { get => mat ??= new Material(); set => mat = value; }
-		public Material sharedMaterial { get => material; set => mat = value; }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -30,7 +29,6 @@ namespace UnityEngine
 		public int positionCount { get => positions.Length; set => System.Array.Resize(ref positions, value); }
 		public void SetVertexCount(int count) => positionCount = count;
 		public void SetPosition(int index, Vector3 position) => positions[index] = position;
-		public Vector3 GetPosition(int index) => positions[index];
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
@@ -72,13 +70,9 @@ namespace UnityEngine
 		public float speed = 1;
 	}
 
-	public class AudioClip : Object { }
-
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
-		public bool mute, loop;
-		public float volume = 1;
+		public bool mute;
 		public bool isPlaying { get; private set; }
 		public void Play() => isPlaying = true;
 		public void Stop() => isPlaying = false;
@@ -97,13 +91,6 @@ namespace UnityEngine
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-
-	public class UnityEvent
-	{
-		readonly List<UnityAction> listeners = new List<UnityAction>();
-		public void AddListener(UnityAction call) => listeners.Add(call);
-		public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
-	}
 }
 
 namespace UnityEngine.UI
@@ -125,10 +112,7 @@ namespace UnityEngine.UI
 
 	public class Selectable : MonoBehaviour { }
 
-	public class Button : Selectable
-	{
-		public Events.UnityEvent onClick = new Events.UnityEvent();
-	}
+	public class Button : Selectable { }
 
 	public class Toggle : Selectable
 	{
@@ -137,10 +121,9 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		float min, max = 1, val;
-		public float minValue { get => min; set { min = value; this.value = val; } }
+		float max = 1, val;
 		public float maxValue { get => max; set { max = value; this.value = val; } }
-		public float value { get => val; set => val = Mathf.Clamp(value, min, max); }
+		public float value { get => val; set => val = Mathf.Clamp(value, 0, max); }
 	}
 
 	/// <summary>Holds what a drag leaves: the position and the velocity, which decays each frame.</summary>
@@ -149,7 +132,6 @@ namespace UnityEngine.UI
 		public RectTransform content;
 		public Vector2 velocity;
 		public float horizontalNormalizedPosition;
-		public void StopMovement() => velocity = Vector2.zero;
 
 		void LateUpdate()
 		{

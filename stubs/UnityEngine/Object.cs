@@ -26,7 +26,6 @@ namespace UnityEngine
 		public override int GetHashCode() => id;
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, position, rotation);
 
 		public static void Destroy(Object obj) => Destroy(obj, 0);
@@ -38,7 +37,6 @@ namespace UnityEngine
 		}
 
 		public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).Cast<Object>().FirstOrDefault();
-		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			var found = Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
@@ -59,7 +57,6 @@ namespace UnityEngine
 		public Transform transform { get; private set; }
 		public GameObject gameObject => this;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -96,8 +93,6 @@ namespace UnityEngine
 			else if (!was && activeInHierarchy) Engine.Wake(this);
 		}
 
-		public bool CompareTag(string t) => tag == t;
-
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type)
 		{
@@ -124,7 +119,6 @@ namespace UnityEngine
 		}
 
 		public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-		public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 	}
 
@@ -134,12 +128,10 @@ namespace UnityEngine
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
-		public bool CompareTag(string t) => gameObject.tag == t;
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
 	}
 
 	public class Behaviour : Component
@@ -155,7 +147,6 @@ namespace UnityEngine
 				if (gameObject != null && gameObject.activeInHierarchy) Engine.EnableChanged(this);
 			}
 		}
-		public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -197,7 +188,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get => localPos; set => localPos = value; }
 		public Quaternion localRotation { get => localRot; set => localRot = value.Normalized(); }
 		public Vector3 localScale { get => scale; set => scale = value; }
-		public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
 		public Vector3 lossyScale => parentT == null ? scale : Vector3.Scale(parentT.lossyScale, scale);
 
 		public Vector3 position
@@ -226,12 +216,9 @@ namespace UnityEngine
 			Vector3 q = Quaternion.Inverse(localRot) * ((parentT == null ? p : parentT.InverseTransformPoint(p)) - localPos);
 			return new Vector3(q.x / scale.x, q.y / scale.y, q.z / scale.z);
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
 		public Transform parent { get => parentT; set => SetParent(value); }
 		public Transform root => parentT == null ? this : parentT.root;
-		public int childCount => children.Count;
-		public Transform GetChild(int i) => children[i];
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -258,11 +245,6 @@ namespace UnityEngine
 
 		public void Translate(Vector3 v, Space space = Space.Self) => position += space == Space.Self ? rotation * v : v;
 		public void Translate(float x, float y, float z, Space space = Space.Self) => Translate(new Vector3(x, y, z), space);
-		public void Rotate(Vector3 euler, Space space = Space.Self)
-		{
-			Quaternion q = Quaternion.Euler(euler);
-			rotation = space == Space.Self ? rotation * q : q * rotation;
-		}
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
@@ -276,7 +258,6 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public Vector2 anchoredPosition;
-		public Vector2 sizeDelta;
 	}
 
 	public class YieldInstruction { }

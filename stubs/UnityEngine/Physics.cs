@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public bool isTrigger;
-		public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
+		public Rigidbody attachedRigidbody => gameObject.GetComponentInParent<Rigidbody>();
 		internal virtual Vector3 Center => transform.position;
 		internal virtual float Radius => 0;
 	}
@@ -28,9 +28,9 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public float mass = 1, drag, angularDrag = 0.05f;
-		public Vector3 velocity, angularVelocity;
-		public bool isKinematic, useGravity = true;
+		public float mass = 1, drag;
+		public Vector3 velocity;
+		public bool isKinematic;
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
@@ -62,7 +62,6 @@ namespace UnityEngine
 		public GameObject gameObject => collider.gameObject;
 		public Transform transform => collider.transform;
 		public Rigidbody rigidbody => collider.attachedRigidbody;
-		public Vector3 relativeVelocity;
 	}
 
 	public static class Physics
@@ -141,7 +140,7 @@ namespace UnityEngine
 			foreach (var go in targets)
 				foreach (var mb in go.components.OfType<MonoBehaviour>().Where(m => m.enabled && m.awoken).ToList())
 					Engine.Send(mb, trigger ? "OnTriggerEnter" : "OnCollisionEnter",
-						trigger ? (object)other : new Collision { collider = other, relativeVelocity = (other.attachedRigidbody?.velocity ?? Vector3.zero) - (rb?.velocity ?? Vector3.zero) });
+						trigger ? (object)other : new Collision { collider = other });
 		}
 	}
 

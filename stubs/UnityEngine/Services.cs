@@ -32,7 +32,6 @@ namespace UnityEngine
 		static void Write(string line) { Host.Logged.Add(line); Console.WriteLine(line); }
 		public static void Log(object message) => Write(message?.ToString() ?? "Null");
 		public static void Log(object message, Object context) => Log(message);
-		public static void LogWarning(object message) => Write("Warning: " + message);
 		public static void LogError(object message) => Write("Error: " + message);
 	}
 
@@ -61,12 +60,6 @@ namespace UnityEngine
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
 		public static int GetInt(string key, int defaultValue = 0) => Prefs.TryGetValue(key, out var v) && int.TryParse(v, out int i) ? i : defaultValue;
 		public static void SetInt(string key, int value) => Prefs[key] = value.ToString(CultureInfo.InvariantCulture);
-		public static float GetFloat(string key, float defaultValue = 0) =>
-			Prefs.TryGetValue(key, out var v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-		public static void SetFloat(string key, float value) => Prefs[key] = value.ToString(CultureInfo.InvariantCulture);
-		public static string GetString(string key, string defaultValue = "") => Prefs.TryGetValue(key, out var v) ? v : defaultValue;
-		public static void SetString(string key, string value) => Prefs[key] = value;
-		public static void DeleteKey(string key) => Prefs.Remove(key);
 		public static void DeleteAll() => Prefs.Clear();
 		public static void Save() => File.WriteAllLines(file, Prefs.Select(p => p.Key + "\t" + p.Value));
 	}
