@@ -173,7 +173,7 @@ public static class Scenes
 		});
 
 		GameObject plasma = Slow("PlasmaBullet", 5, 20, 15, "Player"), pellet = Slow("ShotgunPellet", 4, 18, 8, "Player");
-		GameObject rocket = Shot("Rocket", 0.25f, g =>
+		GameObject rocket = Shot("Rocket", 0.3f, g =>
 		{
 			g.AddComponent<TrailRenderer>().time = 0.4f;
 			g.AddComponent<TrailRendererHelper>();
