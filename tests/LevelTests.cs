@@ -137,15 +137,14 @@ public class LevelTests : GameTest
 			Stick("VerticalLook", 0);
 			Host.Run(0.8f);
 			Find<ButtonsListener>("ButtonsListener").PlayerWeaponChange(w);
-			// A rocket bursts inside the enemy it meets, so its blast hurts the one beside it.
-			var pair = new[] { Dummy(1, Ahead), Dummy(1, Ahead + new Vector3(1.2f, 0, 0.5f)) };
-			bool Hurt() => pair.Any(e => e.currentHealth < e.maxHealth);
+			var target = Dummy(1, Ahead);
+			bool Hurt() => target.currentHealth < target.maxHealth;
 			Stick("VerticalLook", 1);
 			for (int i = 0; i < 60 && !Hurt(); i++, Host.Frame())
 				flash |= Count("MuzzleFlash(Clone)") > 0 && Count("Shell(Clone)") > 0;
 			Assert.True(Hurt(), "weapon " + w);
 			Assert.True(Count(hits[w - 1] + "(Clone)") > 0, "hit effect " + w);
-			foreach (var e in pair) Object.Destroy(e.gameObject);
+			Object.Destroy(target.gameObject);
 		}
 		Assert.True(flash);
 	}
@@ -276,9 +275,18 @@ public class LevelTests : GameTest
 		Stick("Horizontal", 0);
 		Assert.True(cam.position.x > 5);
 		var light = GameObject.FindGameObjectsWithTag("Spawner")[0].GetComponentInChildren<Light>();
-		var seen = new System.Collections.Generic.HashSet<float>();
-		for (int i = 0; i < 150; i++, Host.Frame()) seen.Add(light.intensity);
-		Assert.Equal(2, seen.Count);
+		int Intensities()
+		{
+			var seen = new System.Collections.Generic.HashSet<float>();
+			for (int i = 0; i < 150; i++, Host.Frame()) seen.Add(light.intensity);
+			return seen.Count;
+		}
+		Assert.Equal(2, Intensities());
+		// The pooled spawner is put back and woken again: its light blinks again.
+		Dir.DirectorPause();
+		Dir.DirectorContinue();
+		Assert.Equal(2, Intensities());
+		Assert.True(light.gameObject.activeInHierarchy);
 		Dir.DirectorPause();
 
 		var field = Player.transform.Find("ForceField").gameObject;

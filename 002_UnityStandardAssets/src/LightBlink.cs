@@ -19,6 +19,7 @@ public class LightBlink : MonoBehaviour
 	 void OnDisable ()
 	 {
 		StopAllCoroutines();
+		courWork = false;
 	 }
 	 
 	 /// <summary>

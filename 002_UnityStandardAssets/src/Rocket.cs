@@ -56,6 +56,7 @@ public class Rocket : MonoBehaviour {
 	}
 
 	IEnumerator processExplosion() {
+		start = false;
 		yield return 0;
 		
 		explosionEffect.Spawn (transform.position, transform.rotation);
