@@ -88,6 +88,13 @@ namespace UnityEngine
 				}
 		}
 
+		// What a change of activeInHierarchy calls for: OnDisable below it, or Awake and OnEnable.
+		internal static void ActiveChanged(GameObject go, bool was)
+		{
+			if (was && !go.activeInHierarchy) Deactivate(go);
+			else if (!was && go.activeInHierarchy) Wake(go);
+		}
+
 		internal static void EnableChanged(Behaviour b)
 		{
 			if (!(b is MonoBehaviour mb) || !Live(b.gameObject) || !mb.awoken) return;
@@ -190,7 +197,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { routine = routine, owner = owner, methodName = methodName, steppedFrame = Time.frameCount };
+			var co = new Coroutine { routine = routine, methodName = methodName, steppedFrame = Time.frameCount };
 			owner.coroutines.Add(co);
 			Step(co);
 			return co;
@@ -283,12 +290,18 @@ namespace UnityEngine
 		{
 			if (c is MonoBehaviour mb)
 			{
-				if (mb.onEnableSent) { mb.onEnableSent = false; Send(mb, "OnDisable"); }
-				if (mb.awoken) Send(mb, "OnDestroy");
+				Retire(mb);
 				behaviours.Remove(mb);
 			}
 			c.destroyed = true;
 			c.gameObject.components.Remove(c);
+		}
+
+		// A destroyed behaviour's last messages: OnDisable if it was enabled, OnDestroy if it was awoken.
+		static void Retire(MonoBehaviour mb)
+		{
+			if (mb.onEnableSent) { mb.onEnableSent = false; Send(mb, "OnDisable"); }
+			if (mb.awoken) Send(mb, "OnDestroy");
 		}
 
 		internal static void DestroyNow(GameObject go)
@@ -299,8 +312,7 @@ namespace UnityEngine
 				foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
 				{
 					mb.StopAllCoroutines();
-					if (mb.onEnableSent) { mb.onEnableSent = false; Send(mb, "OnDisable"); }
-					if (mb.awoken) Send(mb, "OnDestroy");
+					Retire(mb);
 				}
 			go.transform.parentT?.children.Remove(go.transform);
 			foreach (var g in tree)

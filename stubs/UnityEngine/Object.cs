@@ -89,8 +89,7 @@ namespace UnityEngine
 			if (active == value) return;
 			bool was = activeInHierarchy;
 			active = value;
-			if (was && !activeInHierarchy) Engine.Deactivate(this);
-			else if (!was && activeInHierarchy) Engine.Wake(this);
+			Engine.ActiveChanged(this, was);
 		}
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -229,8 +228,7 @@ namespace UnityEngine
 			parentT = p;
 			p?.children.Add(this);
 			if (worldPositionStays) { position = pos; rotation = rot; }
-			if (was && !gameObject.activeInHierarchy) Engine.Deactivate(gameObject);
-			else if (!was && gameObject.activeInHierarchy) Engine.Wake(gameObject);
+			Engine.ActiveChanged(gameObject, was);
 		}
 
 		public Transform Find(string path)
@@ -264,7 +262,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal IEnumerator routine;
-		internal MonoBehaviour owner;
 		internal string methodName;
 		internal bool done;
 		internal object wait;
