@@ -29,6 +29,7 @@ namespace UnityEngine
 		public int positionCount { get => positions.Length; set => System.Array.Resize(ref positions, value); }
 		public void SetVertexCount(int count) => positionCount = count;
 		public void SetPosition(int index, Vector3 position) => positions[index] = position;
+		public Vector3 GetPosition(int index) => positions[index];
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
