@@ -81,6 +81,12 @@ public class LevelTests : GameTest
 		var enemies = GameObject.FindGameObjectsWithTag("Enemy");
 		Assert.All(spawners, s => Assert.Contains(enemies, e => Vector3.Distance(e.transform.position, s.transform.position) < 3));
 
+		// Paused during the pause before a wave and continued: the wave still comes.
+		Level(1, quiet: true);
+		Dir.DirectorContinue();
+		Host.Run(4);
+		Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Enemy"));
+
 		// The menu's demo: the player's sphere fights on its own, with no HUD.
 		Host.Start(0);
 		Host.Run(6);

@@ -244,9 +244,14 @@ public class Director : MonoBehaviour
 		pause = true;
 	}
 
+	/// <summary>
+	/// A pause that stopped the between-wave pause starts that wave again; otherwise the current
+	/// wave's spawners are placed again.
+	/// </summary>
 	public void DirectorContinue()
 	{
-		StartCoroutine (reloadSpowners ());
+		nextWavePause = false;
+		StartCoroutine (changeWavePause ? StartNextWave () : reloadSpowners ());
 	}
 		
 	void clearSpawners()
