@@ -92,6 +92,11 @@ public class MenuTests : GameTest
 		Host.Frame();
 		Assert.Equal("Level3", SceneManager.GetActiveScene().name);
 		Assert.Equal(2, Crystals);
+
+		// Level buttons sort by level number.
+		var buttons = new[] { 3, 1, 2 }.Select(n => new LevelButton(n, 0, null, null, null, null)).ToList();
+		buttons.Sort();
+		Assert.Equal(new[] { 1, 2, 3 }, buttons.Select(b => b.lnum));
 	}
 
 	[Fact]

@@ -26,7 +26,7 @@ public class LevelButton : System.IComparable<LevelButton>{
 			return 1;
 		}
 		else
-			return 1;
+			return lnum.CompareTo(other.lnum);
 	}
 
 }
