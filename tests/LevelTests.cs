@@ -102,6 +102,13 @@ public class LevelTests : GameTest
 	public void Job11_PlayerControl()
 	{
 		Level(1, quiet: true);
+		// Fire released within the start delay: the weapon does not fire on its own later.
+		Gun(1).haveStartCooldown = true;
+		Stick("VerticalLook", 1);
+		Host.Frame();
+		Stick("VerticalLook", 0);
+		Host.Run(0.5f);
+		Assert.Equal(0, Count("PlasmaBullet(Clone)"));
 		Stick("Horizontal", 1);
 		Host.Run(1);
 		Assert.True(Player.transform.position.x > 2);
@@ -136,6 +143,7 @@ public class LevelTests : GameTest
 	public void Job12_Weapons()
 	{
 		Level(1, quiet: true);
+		Gun(1).chaoticSpread = false;
 		bool flash = false;
 		string[] hits = { "HitSpark", "HitSpark", "Explosion", "HitSpark", "HitSpark", "LightningHit" };
 		for (int w = 1; w <= 6; w++)
@@ -153,6 +161,27 @@ public class LevelTests : GameTest
 			Object.Destroy(target.gameObject);
 		}
 		Assert.True(flash);
+
+		// A bolt whose ray meets nothing within reach is drawn at full length.
+		Stick("VerticalLook", -1);
+		Dummy(1, new Vector3(0, 0, -20));
+		float length = 0;
+		for (int i = 0; i < 60; i++, Host.Frame())
+			foreach (var bolt in Object.FindObjectsOfType<Lightning>())
+				length = Mathf.Max(length, bolt.GetComponent<LineRenderer>().GetPosition(11).z);
+		Assert.Equal(12, length);
+
+		// A pooled bullet that flew before and hits at once, with checkHitDistance, deals no damage.
+		Stick("VerticalLook", 0);
+		var plasma = Gun(1).getBullet();
+		var bullet = plasma.Spawn(new Vector3(0, 0, -3), Quaternion.LookRotation(Vector3.back)).GetComponent<SlowBullet>();
+		bullet.checkHitDistance = true;
+		Host.Run(1.5f);
+		Assert.False(bullet.gameObject.activeSelf);
+		var near = Dummy(1, new Vector3(0, 0, -8));
+		Assert.Same(bullet.gameObject, plasma.Spawn(near.transform.position, Quaternion.identity));
+		Host.Run(0.1f);
+		Assert.Equal(near.maxHealth, near.currentHealth);
 	}
 
 	[Fact]

@@ -76,6 +76,8 @@ public class Lightning : MonoBehaviour
     private void hit()
     {
             RaycastHit hit;
+            // Full length unless a hit in reach shortens it below.
+            hitDistance = maxHitDistance;
             if (Physics.Raycast(transform.position, transform.forward, out hit))
             {
                     // Bonus objects are ignored.

@@ -58,6 +58,8 @@ public class RailgunBullet : MonoBehaviour {
 	
 	IEnumerator hit() {
 		RaycastHit[] hits = Physics.RaycastAll (transform.position, transform.forward, 1000);
+		// RaycastAll gives no order, so the hits are sorted nearest first.
+		System.Array.Sort (hits, (a, b) => a.distance.CompareTo (b.distance));
 		RaycastHit rcHit = new RaycastHit ();
 		if (hits.Length > 0)
 			rcHit = hits [hits.Length - 1];

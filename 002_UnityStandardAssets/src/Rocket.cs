@@ -103,7 +103,7 @@ public class Rocket : MonoBehaviour {
 
 				RaycastHit hit;
 				// Damage applies only if the ray first reaches the same root.
-				if (Physics.Raycast (transform.position, dir, out hit, layerMask) && hit.transform.root.position == expPos) {
+				if (Physics.Raycast (transform.position, dir, out hit, Mathf.Infinity, layerMask) && hit.transform.root.position == expPos) {
 					CharacterStats cs = hitCollider.transform.root.GetComponent<CharacterStats> ();
 					if (cs != null) {
 						cs.TakeDamage (damage * dist, hit.point);

@@ -83,7 +83,7 @@ public class Shooter : MonoBehaviour {
     }
 
     void Update() {
-        if (ammo == 0) { StartCoroutine(WaitForCooldown()); }
+        if (ammo == 0 && !cooldown) { StartCoroutine(WaitForCooldown()); }
         // Slave weapons never fire from their own Update. The master fires them halfway through
         // its cooldown. Weapons with a BulletStatic child take the branch below instead.
         if (shooting && !cooldown && ammo > 0 && bulletStatic == null && !slave)
@@ -144,8 +144,8 @@ public class Shooter : MonoBehaviour {
             {
                 spreadEffectX = 0;
                 // Even fan from -spreadY/2 to +spreadY/2. With 3 bullets and spreadY 3 the angles
-                // are -1.5, 0 and 1.5.
-                spreadEffectY = spreadY * ((i * 1f / ((bulletsAtOnce * 1f) - 1)) - 0.5f);
+                // are -1.5, 0 and 1.5; a single bullet flies straight ahead.
+                spreadEffectY = bulletsAtOnce > 1 ? spreadY * ((i * 1f / ((bulletsAtOnce * 1f) - 1)) - 0.5f) : 0;
             }
             bullet = bulletPrefab.Spawn(barrelEndTransform.position, barrelEndTransform.rotation * Quaternion.Euler(spreadEffectX, spreadEffectY, 0));
             if (bullet.GetComponent<Ai>() != null)
@@ -227,13 +227,14 @@ public class Shooter : MonoBehaviour {
     public void StartFire()
     {
         if (!shooting) {
-            StartCoroutine(startFireCoroutine());
+            // Started by name, so that StopFire can stop it while it waits.
+            StartCoroutine("startFireCoroutine");
         }
     }
 
     public void StopFire()//stop coroutine for two shooters
     {
-        StopCoroutine(startFireCoroutine());
+        StopCoroutine("startFireCoroutine");
         if (shooting) {
             shooting = false;
             if (bulletStatic != null)

@@ -29,6 +29,7 @@ public class SlowBullet : MonoBehaviour {
     }
 
     void OnEnable() {
+        travelledDistance = 0;
         StartCoroutine(PlasmaBallFly());
     }
 
