@@ -188,6 +188,24 @@ public class LevelTests : GameTest
 	public void Job13_Enemies()
 	{
 		Level(1, quiet: true);
+		// Circling a target in range: the points lie on the ground around it...
+		var circler = Object.Instantiate(Scenes.Enemies[0], new Vector3(0, 0, -8), Quaternion.identity);
+		float side = 0;
+		for (int i = 0; i < 120; i++, Host.Frame()) side = Mathf.Max(side, Mathf.Abs(circler.GetComponent<NavMeshAgent>().destination.z));
+		Assert.True(side > 1);
+		Object.Destroy(circler);
+		// ...and near the unit itself once the target runs ahead beyond it (the second pick: the
+		// first one sees a new target standing still).
+		Stick("Horizontal", 1);
+		var runner = Object.Instantiate(Scenes.Enemies[0], new Vector3(0, 0, -8), Quaternion.identity).GetComponent<NavMeshAgent>();
+		var picks = new System.Collections.Generic.List<float>();
+		Vector3 last = Vector3.zero;
+		for (int i = 0; i < 80; i++, Host.Frame())
+			if (runner.destination != last) picks.Add(Vector3.Distance(last = runner.destination, runner.transform.position));
+		Assert.True(picks[1] < 3);
+		Stick("Horizontal", 0);
+		Object.Destroy(runner.gameObject);
+
 		var chaser = Object.Instantiate(Scenes.Enemies[0], new Vector3(0, 0, -20), Quaternion.identity);
 		Host.Run(8);
 		Assert.True(Vector3.Distance(chaser.transform.position, Player.transform.position) < 12);
@@ -201,12 +219,14 @@ public class LevelTests : GameTest
 		Assert.True(Stats.getHealth() < health);
 		Object.Destroy(turret);
 
-		Object.Instantiate(Scenes.Enemies[4], new Vector3(-12, 0, -12), Quaternion.identity);
+		var boss = Object.Instantiate(Scenes.Enemies[4], new Vector3(-12, 0, -12), Quaternion.Euler(0, 45, 0));
 		Host.Frame();
 		Host.Frame();
 		Assert.Equal(1, Count("Enemy_1(Clone)"));
 		Host.Run(3.1f);
 		Assert.Equal(2, Count("Enemy_1(Clone)"));
+		// The boss turns a quarter after a spawn, from where it was placed.
+		Assert.InRange(boss.transform.eulerAngles.y, 134, 136);
 	}
 
 	[Fact]

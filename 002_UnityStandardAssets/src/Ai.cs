@@ -169,7 +169,13 @@ public class Ai : MonoBehaviour
                 yield return 0;
             }
 
+            Transform previousTarget = targetTransform;
             targetTransform = findNewTarget(targetTag);
+            // A new target's speed is measured from its own position, not from the previous one's.
+            if (targetTransform != null && targetTransform != previousTarget)
+            {
+                oneFrameAgo = targetTransform.position;
+            }
             // An ally is searched for only when a tag is set and none is held. A held ally is kept
             // until it becomes null.
             if (protectableTag != string.Empty && protectableObjectTransform == null)
@@ -255,7 +261,9 @@ public class Ai : MonoBehaviour
             }
             if (alwaysMove && !setTargetPosCoolDown)
             {
-                Vector3 circlePoint = Random.insideUnitCircle.normalized;
+                // The point on the circle is laid on the ground plane (x, z).
+                Vector2 circle = Random.insideUnitCircle.normalized;
+                Vector3 circlePoint = new Vector3(circle.x, 0f, circle.y);
                 // The offset length is 0.75 to 1 times shootRadius, so the unit stays near the
                 // edge of its firing range.
                 circlePoint = circlePoint * Random.Range(shootRadius * 0.75f, shootRadius);
@@ -265,7 +273,7 @@ public class Ai : MonoBehaviour
                 }
                 else
                 {
-                    StartCoroutine(setTargetPosCour(transform.position + circlePoint * shootRadius * 0.25f));
+                    StartCoroutine(setTargetPosCour(transform.position + circlePoint * 0.25f));
                 }
             }
         } // конец if цели в поражении
@@ -372,7 +380,7 @@ public class Ai : MonoBehaviour
         if (canSeeCoolDown == false)
         {
             canSeeCoolDown = true;
-            stwaitTime = 0;
+            float stwaitTime = 0;
             while (stwaitTime < thinkCooldownTime)
             {
                 stwaitTime += Time.deltaTime;

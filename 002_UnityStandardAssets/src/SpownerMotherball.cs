@@ -92,7 +92,7 @@ public class SpownerMotherball : MonoBehaviour {
         while (passedTime < (20/spownRate))
         {
             passedTime += Time.deltaTime;
-            angle = Mathf.LerpAngle(fromAngle, (fromAngle+90), passedTime*2);
+            angle = Mathf.LerpAngle(fromAngle, (fromAngle+90), passedTime*spownRate/20);
             transform.eulerAngles = new Vector3(0, angle, 0);
             yield return 0;
         }
@@ -102,7 +102,7 @@ public class SpownerMotherball : MonoBehaviour {
     {
         StopAllCoroutines();
         spownResource = startSpownResource;
-        fromAngle = transform.rotation.z;
+        angle = fromAngle = transform.rotation.eulerAngles.y;
         // Spawning starts on enable, before any Director event.
         spowning = true;
         cooldown = false;
