@@ -366,10 +366,26 @@ public class LevelTests : GameTest
 		Host.Run(1.2f);
 		Assert.False(bar.activeSelf);
 
+		// The camera follows a player spawned after the last one died.
+		Kill(Stats);
+		GM.changeMode("game");
+		Host.Run(0.5f);
+		Find<PlayerSpawner>("PlayerSpawner").PlayerSpawn();
+		Host.Run(1);
+		Assert.True(cam.position.x < 3);
+
 		Host.Start(0);
 		Host.Run(1);
 		var before = cam.position;
 		Host.Run(2);
+		Assert.NotEqual(before, GameObject.Find("Main Camera").transform.position);
+		// The menu's camera orbits a sphere chosen after the demo one died.
+		Kill(Stats);
+		Host.Run(1);
+		Find<ButtonsListener>("ButtonsListener").PlayerModelChoose();
+		Host.Run(1);
+		before = GameObject.Find("Main Camera").transform.position;
+		Host.Run(1);
 		Assert.NotEqual(before, GameObject.Find("Main Camera").transform.position);
 	}
 

@@ -73,14 +73,15 @@ public class Bonus : MonoBehaviour {
         {
             yield return 0;
         }
-        // Throws if no "Player" object exists; the coroutine then stops with cooldown still true,
-        // so no further lookup is started.
-        target = GameObject.Find("Player").transform;
+        // With no player yet, the target stays null and the next frame searches again.
+        GameObject player = GameObject.Find("Player");
+        if (player != null) target = player.transform;
         cooldown = false;
     }
 
     void OnDisable(){
         StopAllCoroutines();
+        cooldown = false;
     }
 
     IEnumerator lifetime()

@@ -68,7 +68,9 @@ public class CameraFollow : MonoBehaviour {
         {
             yield return 0;
         }
-        target = GameObject.Find("Player").transform;
+        // With no player yet, the target stays null and the next frame searches again.
+        GameObject player = GameObject.Find("Player");
+        if (player != null) target = player.transform;
         cooldown = false;
     }
 
@@ -80,13 +82,13 @@ public class CameraFollow : MonoBehaviour {
 
     /// <summary>
     /// Splits the pause into thirds: zoom in, hold, zoom out. For example, a 3 s pause gives 1 s
-    /// for each phase. A new wave arriving mid-run starts a second coroutine, and both write
-    /// offset.
+    /// for each phase. A new wave arriving mid-run starts a second coroutine with its own timer,
+    /// and both write offset.
     /// </summary>
     IEnumerator CameraIn(float cameraInTime)
     {
         float partTime = cameraInTime / 3f;
-        elapsedTime = 0f;
+        float elapsedTime = 0f;
 
         while (elapsedTime < partTime)
         {

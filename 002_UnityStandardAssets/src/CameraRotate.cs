@@ -38,7 +38,9 @@ public class CameraRotate : MonoBehaviour
         {
             yield return 0;
         }
-        target = GameObject.Find("Player").transform;
+        // With no player yet, the target stays null and the next frame searches again.
+        GameObject player = GameObject.Find("Player");
+        if (player != null) target = player.transform;
         cooldown = false;
     }
 }
