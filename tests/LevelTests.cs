@@ -294,10 +294,15 @@ public class LevelTests : GameTest
 		PlayGamesPlatform.Activate();
 		GM.GPsignIn(false);
 		Kill(Stats);
-		Host.Run(2.5f);
+		// The lethal hit offers orbital support first, which slows time to a tenth.
+		Host.Run(20.5f);
 		Assert.True(Shown("GameOverUI"));
 		Assert.Equal("100", Txt("GameOverScoreText"));
 		Assert.Equal(100, PlayerPrefs.GetInt("Record"));
+		Escape();
+		Assert.True(Shown("GamePauseUI"));
+		Escape();
+		Assert.True(Shown("GameOverUI"));
 		Assert.True(Logged("report global score success"));
 		GM.ShowLeaderboard();
 		Assert.True(Logged("Leaderboard YOUR_LEADERBOARD_ID_1: 100"));

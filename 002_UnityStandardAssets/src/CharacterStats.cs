@@ -314,9 +314,8 @@ public class CharacterStats : MonoBehaviour {
                 }
                 deadWeaponPlatform.rotation = weaponPlatform.rotation;
                 directionImpulse = lastPos - deathEffectPosition;
-                // The Z component is dropped, so this variant is only pushed in the X/Y plane,
-                // with a tenth of the type 1 force.
-                directionImpulse = new Vector3(directionImpulse.x, directionImpulse.y, 0);
+                // The push stays on the ground plane (X/Z), with a tenth of the type 1 force.
+                directionImpulse = new Vector3(directionImpulse.x, 0, directionImpulse.z);
                 forceVector = directionImpulse.normalized * bodyWithoutHead.GetComponent<Rigidbody>().mass * 0.5f;
                 bodyWithoutHead.GetComponent<Rigidbody>().AddForce(forceVector, ForceMode.Impulse);
                 gameObject.Recycle(); 
@@ -380,6 +379,8 @@ public class CharacterStats : MonoBehaviour {
     void setAlive()
     {
         currentHealth = maxHealth;
+        // Full health is above the orbital support threshold, so its trigger is armed.
+        repaired = true;
 
         if (!demoMode)
         {

@@ -102,6 +102,8 @@ public class GameManager : MonoBehaviour {
 	List<Transform> weaponButtonsBackgrounds = new List<Transform>();
 	List<GameObject> uiScreens = new List<GameObject>();
 	List<CanvasGroup> notifications = new List<CanvasGroup> ();
+	// The notification being shown; a new one stops it, so two fades never run at once.
+	Coroutine notificationCour;
 
 
 	/// <summary>
@@ -475,13 +477,15 @@ public class GameManager : MonoBehaviour {
 	public void ShowNotification (string notificationType) {
 		float showTime = 3f;
 		int changeCount = 0;
-		StartCoroutine (ShowNotificationCour (showTime, notificationType, changeCount));
+		if (notificationCour != null) StopCoroutine (notificationCour);
+		notificationCour = StartCoroutine (ShowNotificationCour (showTime, notificationType, changeCount));
 	}
 	public void ShowNotification (int changeCount) {
 		float showTime = 3f;
 		crystalsText.text = CrystalsManager.getCrystalsCount ().ToString();
 		string notificationType = String.Empty;
-		StartCoroutine (ShowNotificationCour (showTime, notificationType, changeCount));
+		if (notificationCour != null) StopCoroutine (notificationCour);
+		notificationCour = StartCoroutine (ShowNotificationCour (showTime, notificationType, changeCount));
 	}
 	IEnumerator ShowNotificationCour (float maxShowTime, string notificationType, int value) {
 
@@ -527,7 +531,7 @@ public class GameManager : MonoBehaviour {
 			currentCG.alpha = (pauseEndTime - Time.realtimeSinceStartup) / partTime1;
 			yield return 0;
 		}
-		// Hides all notifications at the end, including any that a later call had started to show.
+		// Hides all notifications at the end.
 		foreach (CanvasGroup cg in notifications) {
 			if (cg != null)
 				cg.alpha = 0;
@@ -584,13 +588,14 @@ public class GameManager : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// Escape leaves pause for the game. On any other screen, it opens pause.
+	/// Escape leaves pause for the screen that was recorded before it. On any other screen, it
+	/// opens pause.
 	/// </summary>
 	void Update () {
 		if (Input.GetKeyDown (KeyCode.Escape)) {
 			switch (currentMode) {
 			case "pause":
-				changeMode ("game");
+				changeMode ("previous");
 				break;
 			default:
 				changeMode ("pause");
