@@ -64,8 +64,9 @@ public class BattlePlatformSpeed : MonoBehaviour
         if (!isStatic)
         {
             // Speed in units per second from the position change since last frame. The first frame
-            // compares against a zero vector, so it can spike once.
-            linearSpeed = (transform.position - oneFrameAgo).magnitude / Time.deltaTime;
+            // compares against a zero vector, so it can spike once. A frame with no time passing
+            // (time scale 0) counts as standing still.
+            linearSpeed = Time.deltaTime > 0f ? (transform.position - oneFrameAgo).magnitude / Time.deltaTime : 0f;
 
             oneFrameAgo = transform.position;
             // Checks and toggles run at most about every 0.3 s; linearSpeed and oneFrameAgo are
@@ -81,6 +82,8 @@ public class BattlePlatformSpeed : MonoBehaviour
                 {
                     if (linearSpeed > 0.1f)
                     {
+                        // A delayed disable from an earlier slow moment is dropped.
+                        StopCoroutine("disableDust");
                         movingDust.SetActive(true);
                     }
                     else if (movingDust.activeSelf)

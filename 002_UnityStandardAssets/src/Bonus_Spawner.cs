@@ -88,9 +88,8 @@ public class Bonus_Spawner : MonoBehaviour {
             }
             for (int i = 0; i < bonusCount; i++ )
             {
-                // The integer upper bound is exclusive, so this can return totalDropChance, which
-                // matches no range and falls back to index 0.
-                int randLock = Random.Range(0, totalDropChance + 1);
+                // The integer upper bound is exclusive, so every roll falls in one bonus's range.
+                int randLock = Random.Range(0, totalDropChance);
                 int rightBorder = 0;
                 int chosenBonus = 0;
                 for (int bonusNum = 0; bonusNum < dropChances.Count; bonusNum++)

@@ -8,9 +8,8 @@ public class LanguageHelper {
     /// </summary>
     public static string Get2LetterISOCodeFromSystemLanguage() {
         SystemLanguage systemLanguage = Application.systemLanguage;
-        // Languages without a case return this uppercase "EN", while Unknown returns lowercase
-        // "en", so callers comparing case-sensitively see two different defaults.
-        string languageString = "EN";
+        // Languages without a case fall back to English, like Unknown.
+        string languageString = "en";
         // Every listed language sets exactly one code and breaks. Adding a language means adding a
         // case with the code the rest of the game expects.
         switch (systemLanguage) {

@@ -75,9 +75,10 @@ public class LightningEffect : MonoBehaviour
             float x = i * dist / (NumberOfSegments - 1);
 
             // Equals randomPoint.y*x*(dist-x)/(2*dist): zero at both ends, peaking at mid-length;
-            // dist 2 and randomPoint.y 4 give 2 at x 1.
-            float nx = (-randomPoint.x * x * x / (2 * dist)) + x * randomPoint.x / 2;
-            float ny = (-randomPoint.y * x * x / (2 * dist)) + x * randomPoint.y / 2;
+            // dist 2 and randomPoint.y 4 give 2 at x 1. x/dist is taken as i/(segments-1), so a
+            // zero dist draws a point instead of dividing by zero.
+            float nx = (-randomPoint.x * x * i / (2f * (NumberOfSegments - 1))) + x * randomPoint.x / 2;
+            float ny = (-randomPoint.y * x * i / (2f * (NumberOfSegments - 1))) + x * randomPoint.y / 2;
            
 
             lr.SetPosition(i, new Vector3(nx+Random.Range(Randomness,-Randomness), ny+Random.Range(Randomness, -Randomness), x));

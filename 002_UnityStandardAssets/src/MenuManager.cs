@@ -68,6 +68,8 @@ public class MenuManager : MonoBehaviour
     private CanvasGroup plusNotificationCG;
     private CanvasGroup minusNotificationCG;
     private CanvasGroup gpLoginFailedNotificationCG;
+    // The notification being shown; a new one stops it, so two fades never run at once.
+    private Coroutine notificationCour;
 
 
     /// <summary>
@@ -422,8 +424,7 @@ public class MenuManager : MonoBehaviour
     /// </summary>
     private IEnumerator ShowNotificationCour(float maxShowTime, string notificationType, int value)
     {
-        // Hides any notification still visible from an earlier call, because overlapping
-        // coroutines are not stopped.
+        // Hides any notification still visible from an earlier call that was stopped mid-fade.
         foreach (CanvasGroup cg in notifications)
         {
             if (cg != null)
@@ -508,7 +509,8 @@ public class MenuManager : MonoBehaviour
         float maxShowTime = 3f;
         int dummi = 0;
 
-        StartCoroutine(ShowNotificationCour(maxShowTime, notificationType, dummi));
+        if (notificationCour != null) StopCoroutine(notificationCour);
+        notificationCour = StartCoroutine(ShowNotificationCour(maxShowTime, notificationType, dummi));
     }
 
     public void ShowNotification(int changeCount)
@@ -517,7 +519,8 @@ public class MenuManager : MonoBehaviour
         crystalsText.text = CrystalsManager.getCrystalsCount().ToString();
         string dummi = "";
 
-        StartCoroutine(ShowNotificationCour(maxShowTime, dummi, changeCount));
+        if (notificationCour != null) StopCoroutine(notificationCour);
+        notificationCour = StartCoroutine(ShowNotificationCour(maxShowTime, dummi, changeCount));
 
         // A gain while on a popup, such as a reward received on getcrystals, returns to the last
         // main screen.
@@ -849,8 +852,9 @@ public class MenuManager : MonoBehaviour
     public void OnApplicationPause(bool paused)
     {
         Debug.Log("quit");
-        // There is no Save here, so this value reaches disk only when PlayerPrefs is saved later.
-        PlayerPrefs.SetInt("GetSplash", 1);
+        // Set only when the app goes to the background, not when it comes back. There is no Save
+        // here, so this value reaches disk only when PlayerPrefs is saved later.
+        if (paused) PlayerPrefs.SetInt("GetSplash", 1);
     }
     //find links to the components in canvas
     void FindComponents()

@@ -168,7 +168,6 @@ public class PlayerController : MonoBehaviour {
 				}
 			}
 			StartCoroutine (weaponChangeCooldown());
-			outOfAmmo ();
 		}
 	}
 
