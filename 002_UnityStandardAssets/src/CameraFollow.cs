@@ -21,8 +21,6 @@ public class CameraFollow : MonoBehaviour {
     Vector3 offsetStart = new Vector3(0f, 12f, -7.5f);
     Vector3 offsetTemp = new Vector3(0f, 8f, -5f);
 
-    float elapsedTime;
-
     bool cooldown;
 
     void Awake()
