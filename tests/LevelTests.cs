@@ -143,6 +143,7 @@ public class LevelTests : GameTest
 	public void Job12_Weapons()
 	{
 		Level(1, quiet: true);
+		// Weapon 1 fans its one bullet evenly: it still flies straight at the target.
 		Gun(1).chaoticSpread = false;
 		bool flash = false;
 		string[] hits = { "HitSpark", "HitSpark", "Explosion", "HitSpark", "HitSpark", "LightningHit" };
