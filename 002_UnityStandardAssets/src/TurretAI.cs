@@ -176,18 +176,15 @@ public class TurretAI : MonoBehaviour
 		// 100 is both a range cap and the "nothing found" marker: targets 100 or more away are
 		// never picked, even inside scanRadius.
 		this.targetDistance = 100f;
-		GameObject[] array = GameObject.FindGameObjectsWithTag(this.targetTag);
-		GameObject[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		foreach (GameObject candidate in GameObject.FindGameObjectsWithTag(this.targetTag))
 		{
-			GameObject gameObject = array2[i];
-			if (Vector3.Distance(gameObject.transform.position, base.transform.position) < this.scanRadius)
+			if (Vector3.Distance(candidate.transform.position, this.transform.position) < this.scanRadius)
 			{
-				float num = Vector3.Distance(gameObject.transform.position, this.transform.position);
-				if (num < this.targetDistance)
+				float distance = Vector3.Distance(candidate.transform.position, this.transform.position);
+				if (distance < this.targetDistance)
 				{
-					this.targetDistance = num;
-					this.target = gameObject;
+					this.targetDistance = distance;
+					this.target = candidate;
 				}
 			}
 		}
@@ -260,18 +257,17 @@ public class TurretAI : MonoBehaviour
 	private void activateWeapon(int weaponNum)
 	{
 		this.shooters.Clear();
-		foreach (Transform transform in this.weaponPlatform)
+		foreach (Transform child in this.weaponPlatform)
 		{
-			if (transform.name.StartsWith("Weapon_"))
+			if (child.name.StartsWith("Weapon_"))
 			{
-				transform.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 			}
 			// A matching child is first deactivated by the check above, then reactivated here.
-			if (transform.name == "Weapon_" + weaponNum)
+			if (child.name == "Weapon_" + weaponNum)
 			{
-				transform.gameObject.SetActive(true);
-				Shooter component = transform.gameObject.GetComponent<Shooter>();
-				this.shooters.Add(component);
+				child.gameObject.SetActive(true);
+				this.shooters.Add(child.gameObject.GetComponent<Shooter>());
 			}
 		}
 	}
