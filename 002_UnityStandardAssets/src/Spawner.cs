@@ -15,14 +15,10 @@ public class Spawner : MonoBehaviour
 	private float angle;
 	private int enemyPower;
 
-	public Spawner()
-	{
-	}
-
 	private void Start()
 	{
-		this.barrelEndTransform = this.transform.Find("BarrelEnd").GetComponent<Transform>();
-		this.spownPointTransform = this.transform.Find("SpownPoint").GetComponent<Transform>();
+		this.barrelEndTransform = this.transform.Find("BarrelEnd");
+		this.spownPointTransform = this.transform.Find("SpownPoint");
 	}
 
 	private void Update()
@@ -85,10 +81,10 @@ public class Spawner : MonoBehaviour
 	private void OnEnable()
 	{
 		this.enemyPower = 0;
-		CharacterStats component = this.enemyPrefab.GetComponent<CharacterStats>();
-		if (component != null)
+		CharacterStats characterStats = this.enemyPrefab.GetComponent<CharacterStats>();
+		if (characterStats != null)
 		{
-			this.enemyPower = component.power;
+			this.enemyPower = characterStats.power;
 		}
 		// Enemies with power 10 or more get a pool of 5, others 30.
 		if (this.enemyPower >= 10)

@@ -22,8 +22,8 @@ public class SpownerMotherball : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        barrelEndTransform = transform.Find("BarrelEnd").GetComponent<Transform>();
-        spownPointTransform = transform.Find("SpownPoint").GetComponent<Transform>();
+        barrelEndTransform = transform.Find("BarrelEnd");
+        spownPointTransform = transform.Find("SpownPoint");
         PlayerPrefs.SetInt("soundEffects", 1);
         PlayerPrefs.Save();
 	}

@@ -16,7 +16,6 @@ public class TrailRendererHelper : MonoBehaviour
     /// A store for the original time to fade.
     /// </summary>
     protected float mTime;
-    public TrailRendererHelper() { }
     void Awake()
     {
         mTrail = gameObject.GetComponent<TrailRenderer>();
