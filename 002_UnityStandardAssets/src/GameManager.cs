@@ -516,19 +516,19 @@ public class GameManager : MonoBehaviour {
 		// Total time splits into sixths: fade in 1/6, hold 3/6, fade out 1/6. With 3 s, that is
 		// 0.5 + 1.5 + 0.5 = 2.5 s. Real time is used so the fades still run under a near-zero time
 		// scale.
-		float partTime1 = maxShowTime / 6;
-		float pauseEndTime = (Time.realtimeSinceStartup + partTime1);
-		float pauseEStartTime = Time.realtimeSinceStartup;
+		float partTime = maxShowTime / 6;
+		float pauseEndTime = (Time.realtimeSinceStartup + partTime);
+		float pauseStartTime = Time.realtimeSinceStartup;
 		while (Time.realtimeSinceStartup < pauseEndTime) {
-			currentCG.alpha = (Time.realtimeSinceStartup - pauseEStartTime) / (partTime1);
+			currentCG.alpha = (Time.realtimeSinceStartup - pauseStartTime) / (partTime);
 			yield return 0;
 		}
-		pauseEndTime = Time.realtimeSinceStartup + (partTime1 * 3f);
+		pauseEndTime = Time.realtimeSinceStartup + (partTime * 3f);
 		while (Time.realtimeSinceStartup < pauseEndTime)
 			yield return 0;
-		pauseEndTime = (Time.realtimeSinceStartup + partTime1);
+		pauseEndTime = (Time.realtimeSinceStartup + partTime);
 		while (Time.realtimeSinceStartup < pauseEndTime) {
-			currentCG.alpha = (pauseEndTime - Time.realtimeSinceStartup) / partTime1;
+			currentCG.alpha = (pauseEndTime - Time.realtimeSinceStartup) / partTime;
 			yield return 0;
 		}
 		// Hides all notifications at the end.
@@ -568,19 +568,19 @@ public class GameManager : MonoBehaviour {
 			waveMessageDisplay = true;
 
 			waveNumberText.text = message;
-			float partTime1 = maxShowTime / 6;
-			float pauseEndTime = (Time.realtimeSinceStartup + partTime1);
-			float pauseEStartTime = Time.realtimeSinceStartup;
+			float partTime = maxShowTime / 6;
+			float pauseEndTime = (Time.realtimeSinceStartup + partTime);
+			float pauseStartTime = Time.realtimeSinceStartup;
 			while (Time.realtimeSinceStartup < pauseEndTime) {
-				waveNumberImage.alpha = (Time.realtimeSinceStartup - pauseEStartTime) / (partTime1);
+				waveNumberImage.alpha = (Time.realtimeSinceStartup - pauseStartTime) / (partTime);
 				yield return 0;
 			}
-			pauseEndTime = Time.realtimeSinceStartup + (partTime1 * 3f);
+			pauseEndTime = Time.realtimeSinceStartup + (partTime * 3f);
 			while (Time.realtimeSinceStartup < pauseEndTime)
 				yield return 0;
-			pauseEndTime = Time.realtimeSinceStartup + partTime1;
+			pauseEndTime = Time.realtimeSinceStartup + partTime;
 			while (Time.realtimeSinceStartup < pauseEndTime) {
-				waveNumberImage.alpha = (pauseEndTime - Time.realtimeSinceStartup) / (partTime1);
+				waveNumberImage.alpha = (pauseEndTime - Time.realtimeSinceStartup) / (partTime);
 				yield return 0;
 			}
 			waveNumberImage.alpha = 0f;

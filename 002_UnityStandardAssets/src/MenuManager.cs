@@ -236,22 +236,22 @@ public class MenuManager : MonoBehaviour
         //clear list before fill
         levelButtons.Clear();
 
-        Button[] uicomponents = levelsUI.GetComponentsInChildren<Button>(true);
+        Button[] buttons = levelsUI.GetComponentsInChildren<Button>(true);
             
-        foreach (Button uic in uicomponents)
+        foreach (Button button in buttons)
         {
                 
-            if (uic.name.StartsWith("btnLevelSelect_"))              
+            if (button.name.StartsWith("btnLevelSelect_"))              
             {
-                Match re = Regex.Match(uic.name, @"(\d+)");
-                if (re.Success)
+                Match match = Regex.Match(button.name, @"(\d+)");
+                if (match.Success)
                 {
                     // If a name has no digits, levNum keeps the value from the previous button.
-                    levNum = int.Parse(re.Groups[1].Value);
+                    levNum = int.Parse(match.Groups[1].Value);
                 }
 
                 //asign locked and unlocked images
-                Image[] images = uic.GetComponentsInChildren<Image>(true);
+                Image[] images = button.GetComponentsInChildren<Image>(true);
 
                 foreach (Image image in images)
                 {
@@ -268,7 +268,7 @@ public class MenuManager : MonoBehaviour
                 }
 
                 //asign texts
-                Text[] texts = uic.GetComponentsInChildren<Text>(true);
+                Text[] texts = button.GetComponentsInChildren<Text>(true);
 
                 foreach (Text text in texts)
                 {
@@ -457,27 +457,27 @@ public class MenuManager : MonoBehaviour
                 break;
         }
         
-        float partTime1 = maxShowTime / 6f;
+        float partTime = maxShowTime / 6f;
 
-        float pauseEndTime = Time.realtimeSinceStartup + partTime1;
-        float pauseEStartTime = Time.realtimeSinceStartup;
+        float pauseEndTime = Time.realtimeSinceStartup + partTime;
+        float pauseStartTime = Time.realtimeSinceStartup;
         while (Time.realtimeSinceStartup < pauseEndTime)
         {
-            uiNotificationCanvas.alpha = (Time.realtimeSinceStartup - pauseEStartTime) / partTime1;
+            uiNotificationCanvas.alpha = (Time.realtimeSinceStartup - pauseStartTime) / partTime;
             yield return 0;
         }
 
-        pauseEndTime = Time.realtimeSinceStartup + partTime1 * 3;
+        pauseEndTime = Time.realtimeSinceStartup + partTime * 3;
         while (Time.realtimeSinceStartup < pauseEndTime)
         {
 
             yield return 0;
         }
 
-        pauseEndTime = Time.realtimeSinceStartup + partTime1;
+        pauseEndTime = Time.realtimeSinceStartup + partTime;
         while (Time.realtimeSinceStartup < pauseEndTime)
         {
-            uiNotificationCanvas.alpha = (pauseEndTime - Time.realtimeSinceStartup) / partTime1;
+            uiNotificationCanvas.alpha = (pauseEndTime - Time.realtimeSinceStartup) / partTime;
 
             yield return 0;
 
@@ -507,20 +507,20 @@ public class MenuManager : MonoBehaviour
     public void ShowNotification(string notificationType)
     {
         float maxShowTime = 3f;
-        int dummi = 0;
+        int changeCount = 0;
 
         if (notificationCour != null) StopCoroutine(notificationCour);
-        notificationCour = StartCoroutine(ShowNotificationCour(maxShowTime, notificationType, dummi));
+        notificationCour = StartCoroutine(ShowNotificationCour(maxShowTime, notificationType, changeCount));
     }
 
     public void ShowNotification(int changeCount)
     {
         float maxShowTime = 3f;
         crystalsText.text = CrystalsManager.getCrystalsCount().ToString();
-        string dummi = "";
+        string notificationType = "";
 
         if (notificationCour != null) StopCoroutine(notificationCour);
-        notificationCour = StartCoroutine(ShowNotificationCour(maxShowTime, dummi, changeCount));
+        notificationCour = StartCoroutine(ShowNotificationCour(maxShowTime, notificationType, changeCount));
 
         // A gain while on a popup, such as a reward received on getcrystals, returns to the last
         // main screen.
@@ -547,29 +547,29 @@ public class MenuManager : MonoBehaviour
     {
         changeMode("splash");
 
-        float pTime = 1f;
-        float pEndTime = Time.realtimeSinceStartup + pTime;
-        float pStartTime;
+        float pauseTime = 1f;
+        float pauseEndTime = Time.realtimeSinceStartup + pauseTime;
+        float pauseStartTime;
         //wait for components to load
-        while (Time.realtimeSinceStartup < pEndTime)
+        while (Time.realtimeSinceStartup < pauseEndTime)
         {
             yield return 0;
         }
 
         //logo timeout
-        pTime = 1f;
-        pEndTime = Time.realtimeSinceStartup + pTime;
-        pStartTime = Time.realtimeSinceStartup;
+        pauseTime = 1f;
+        pauseEndTime = Time.realtimeSinceStartup + pauseTime;
+        pauseStartTime = Time.realtimeSinceStartup;
 
         
         loadingSlider.maxValue = 10;
         loadingSlider.value = 0;
 
-        while (Time.realtimeSinceStartup < pEndTime)
+        while (Time.realtimeSinceStartup < pauseEndTime)
         {
             // The value starts at 1 of 10 and can exceed maxValue slightly on the last frame. The
             // slider clamps it.
-            loadingSlider.value = loadingSlider.maxValue * (0.1f + (Time.realtimeSinceStartup - pStartTime) / pTime);
+            loadingSlider.value = loadingSlider.maxValue * (0.1f + (Time.realtimeSinceStartup - pauseStartTime) / pauseTime);
             yield return 0;
         }
 
@@ -596,27 +596,27 @@ public class MenuManager : MonoBehaviour
         btnPlayerModelBuy = GameObject.Find("btnPlayerModelBuy").GetComponent<Button>();
         btnPlayerModelPurchase = GameObject.Find("btnPlayerModelPurchase").GetComponent<Button>();
 
-        Vector2 v1 = new Vector2(0, 0);
-        Vector2 v2 = new Vector2(0, -100);
+        Vector2 shownPosition = new Vector2(0, 0);
+        Vector2 hiddenPosition = new Vector2(0, -100);
 
-        btnPlayerModelBuy.GetComponent<RectTransform>().anchoredPosition = v2;
-        btnPlayerModelActivate.GetComponent<RectTransform>().anchoredPosition = v2;
-        btnPlayerModelPurchase.GetComponent<RectTransform>().anchoredPosition = v2;
+        btnPlayerModelBuy.GetComponent<RectTransform>().anchoredPosition = hiddenPosition;
+        btnPlayerModelActivate.GetComponent<RectTransform>().anchoredPosition = hiddenPosition;
+        btnPlayerModelPurchase.GetComponent<RectTransform>().anchoredPosition = hiddenPosition;
         
        
 
         if (PlayerPrefs.GetInt("PlayerModelUnlocked_" + modelNum) == 1)
         {
              
-           btnPlayerModelActivate.GetComponent<RectTransform>().anchoredPosition = v1;
+           btnPlayerModelActivate.GetComponent<RectTransform>().anchoredPosition = shownPosition;
         }
         else if(productId == string.Empty)
         {
-            btnPlayerModelBuy.GetComponent<RectTransform>().anchoredPosition = v1;
+            btnPlayerModelBuy.GetComponent<RectTransform>().anchoredPosition = shownPosition;
         }
         else
         {
-            btnPlayerModelPurchase.GetComponent<RectTransform>().anchoredPosition = v1;
+            btnPlayerModelPurchase.GetComponent<RectTransform>().anchoredPosition = shownPosition;
  
             btnPlayerModelPurchase.GetComponentInChildren<PriceHelper>().SetProductId(productId);
         }
