@@ -242,16 +242,16 @@ public class Ai : MonoBehaviour
             rotationToTarget = Quaternion.LookRotation(directionToTarget);
 
             //Стволы наводятся пропорционально углополму расстоянию до цели, а не равномерно, как хотелось изначально
-            float ang = Quaternion.Angle(weaponPlatform.rotation, rotationToTarget);
+            float angle = Quaternion.Angle(weaponPlatform.rotation, rotationToTarget);
             // The turn rate scales with the remaining angle. At 32°, 32^0.7 ≈ 11.3; with
             // rotationSpeed 90 that gives about 0.126 s, so a 0.02 s frame slerps about 16% of the
             // way.
-            float ext = Mathf.Pow(ang, 0.7f) / rotationSpeed;
-            // At zero angle ext is 0 and the division gives infinity, so Min caps the step at 1
+            float turnTime = Mathf.Pow(angle, 0.7f) / rotationSpeed;
+            // At zero angle turnTime is 0 and the division gives infinity, so Min caps the step at 1
             // and the platform snaps.
-            float step = Mathf.Min(1, Time.deltaTime / ext);
+            float step = Mathf.Min(1, Time.deltaTime / turnTime);
             weaponPlatform.rotation = Quaternion.Slerp(weaponPlatform.rotation, rotationToTarget, step);
-            if (Mathf.Abs(ang) < angelToShoot)
+            if (Mathf.Abs(angle) < angelToShoot)
             {
                 startFire(true);
             }
@@ -303,7 +303,7 @@ public class Ai : MonoBehaviour
     /// Only one call runs per window. The destination is set after thinkCooldownTime, which is 0.1
     /// s shorter when the agent was disabled.
     /// </summary>
-    IEnumerator setTargetPosCour(Vector3 tp)
+    IEnumerator setTargetPosCour(Vector3 destination)
     {
         if (setTargetPosCoolDown == false)
         {
@@ -334,7 +334,7 @@ public class Ai : MonoBehaviour
             {
                 if (navMeshAgent != null && navMeshAgent.enabled == true)
                 {
-                    navMeshAgent.SetDestination(tp);
+                    navMeshAgent.SetDestination(destination);
                 }
             }
 
@@ -420,11 +420,11 @@ public class Ai : MonoBehaviour
         return canSeeTarget;
     }
 
-    public void SetProtectableTarget(Transform pt)
+    public void SetProtectableTarget(Transform protectable)
     {
         // The root's tag is stored, so later searches look for objects with the ally's tag.
-        protectableTag = pt.root.tag;
-        protectableObjectTransform = pt;
+        protectableTag = protectable.root.tag;
+        protectableObjectTransform = protectable;
     }
 
     private void startFire(bool fire)

@@ -39,8 +39,8 @@ public class Director : MonoBehaviour
 	public int bossWaveEvery = 5;
 	private PlayerSpawner playerSpawner;
 	private GameObject enemyPrefab;
-	private GameObject db;
-	private CharacterStats cs;
+	private GameObject deadBodyPrefab;
+	private CharacterStats characterStats;
 	private List<int> spawnPosNumbers = new List<int>();
 	private Transform targetSpownPosition;
 	private Shooter[] shooters;
@@ -294,11 +294,11 @@ public class Director : MonoBehaviour
 					}
 				}
 				shooters = new Shooter[0];
-				cs = enemyPrefab.transform.GetComponent<CharacterStats> ();
-				db = cs.getDeadBodyPrefab ();
-				if (db != null) 
+				characterStats = enemyPrefab.transform.GetComponent<CharacterStats> ();
+				deadBodyPrefab = characterStats.getDeadBodyPrefab ();
+				if (deadBodyPrefab != null) 
 				{
-					ObjectPool.DestroyPooled (db);
+					ObjectPool.DestroyPooled (deadBodyPrefab);
 				}
 				ObjectPool.DestroyPooled (enemyPrefab);
 			}

@@ -76,9 +76,9 @@ public class HomingMissle : MonoBehaviour {
     /// missile flies straight until maxLifeTime.
     /// </summary>
     IEnumerator waitForLock() {
-        float lt = 0f;
-        while (lt < timeBeforeLock) {
-            lt += Time.deltaTime;
+        float waitTime = 0f;
+        while (waitTime < timeBeforeLock) {
+            waitTime += Time.deltaTime;
             yield return 0;
         }
         LockOnTarget = findNewTarget();
@@ -179,9 +179,9 @@ public class HomingMissle : MonoBehaviour {
                     // gives 0.6 of damage.
                     float dmgReductionMulti = 1 - (Vector3.Distance(col.transform.root.position, transform.position) / explosionRadius);
                     dmgReductionMulti = Mathf.Max(0f, dmgReductionMulti);
-                    CharacterStats cs = col.transform.root.GetComponent<CharacterStats>();
-                    if (cs != null && col.GetComponent<Collider>().tag != "ForceField") {
-                        cs.TakeDamage(damage * dmgReductionMulti, this.transform.position);
+                    CharacterStats characterStats = col.transform.root.GetComponent<CharacterStats>();
+                    if (characterStats != null && col.GetComponent<Collider>().tag != "ForceField") {
+                        characterStats.TakeDamage(damage * dmgReductionMulti, this.transform.position);
                     }
                     hits++;
                 }

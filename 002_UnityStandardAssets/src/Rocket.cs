@@ -104,9 +104,9 @@ public class Rocket : MonoBehaviour {
 				RaycastHit hit;
 				// Damage applies only if the ray first reaches the same root.
 				if (Physics.Raycast (transform.position, dir, out hit, Mathf.Infinity, layerMask) && hit.transform.root.position == expPos) {
-					CharacterStats cs = hitCollider.transform.root.GetComponent<CharacterStats> ();
-					if (cs != null) {
-						cs.TakeDamage (damage * dist, hit.point);
+					CharacterStats characterStats = hitCollider.transform.root.GetComponent<CharacterStats> ();
+					if (characterStats != null) {
+						characterStats.TakeDamage (damage * dist, hit.point);
 					}
 				}
 			}

@@ -123,7 +123,7 @@ public class TurretAI : MonoBehaviour
 	}
 
 	// setTargetPosCour: configura novo target destination do nevmesh
-	private IEnumerator setTargetPosCour(Vector3 tp)
+	private IEnumerator setTargetPosCour(Vector3 destination)
 	{
 		if (!this.setTargetPosCoolDown)
 		{
@@ -148,7 +148,7 @@ public class TurretAI : MonoBehaviour
 			{
 				this.navMeshAgent.enabled = true;
 			}
-			this.navMeshAgent.SetDestination(tp);
+			this.navMeshAgent.SetDestination(destination);
 			this.setTargetPosCoolDown = false;
 		}
 	}
