@@ -76,10 +76,10 @@ public class Bonus_Spawner : MonoBehaviour {
 
         // A roll in [0, 12.5] succeeds when it is at most bonusPower, so power 1 (1.2) drops with
         // about a 10 % chance. Any power above 2 yields three pickups.
-        float A = 100f / 8;
-        float B = Random.Range(0f, A);
+        float maxRoll = 100f / 8;
+        float dropRoll = Random.Range(0f, maxRoll);
 
-        if (B <= bonusPower)
+        if (dropRoll <= bonusPower)
         {
             bonusCount = 1;
             if (bonusPower > 2)
@@ -89,12 +89,12 @@ public class Bonus_Spawner : MonoBehaviour {
             for (int i = 0; i < bonusCount; i++ )
             {
                 // The integer upper bound is exclusive, so every roll falls in one bonus's range.
-                int randLock = Random.Range(0, totalDropChance);
+                int bonusRoll = Random.Range(0, totalDropChance);
                 int rightBorder = 0;
                 int chosenBonus = 0;
                 for (int bonusNum = 0; bonusNum < dropChances.Count; bonusNum++)
                 {
-                    if (randLock >= rightBorder && randLock < rightBorder + dropChances[bonusNum])
+                    if (bonusRoll >= rightBorder && bonusRoll < rightBorder + dropChances[bonusNum])
                     {
                         chosenBonus = bonusNum;
                         break;
@@ -105,10 +105,10 @@ public class Bonus_Spawner : MonoBehaviour {
                     }
                 }
 
-                Vector3 vec = new Vector3(Random.Range(-1f, 1f), 0, Random.Range(-1f, 1f)).normalized * 10f;
+                Vector3 impulse = new Vector3(Random.Range(-1f, 1f), 0, Random.Range(-1f, 1f)).normalized * 10f;
 
                 GameObject bonus = bonuses[chosenBonus].Spawn(transform.position, transform.rotation);
-                bonus.GetComponent<Rigidbody>().AddForce(vec, ForceMode.Impulse);
+                bonus.GetComponent<Rigidbody>().AddForce(impulse, ForceMode.Impulse);
             }
         }
 

@@ -16,20 +16,20 @@ public class CybersphereStatsContainer
 
     /// <summary>
     /// path is a Resources path without an extension. The call throws if the asset is missing,
-    /// because _xml is then null.
+    /// because xml is then null.
     /// </summary>
     public static CybersphereStatsContainer Load(string path)
     {
-        TextAsset _xml = Resources.Load<TextAsset>(path);
+        TextAsset xml = Resources.Load<TextAsset>(path);
 
         XmlSerializer serializer = new XmlSerializer(typeof(CybersphereStatsContainer));
 
-        StringReader reader = new StringReader(_xml.text);
+        StringReader reader = new StringReader(xml.text);
 
-        CybersphereStatsContainer qL = serializer.Deserialize(reader) as CybersphereStatsContainer;
+        CybersphereStatsContainer container = serializer.Deserialize(reader) as CybersphereStatsContainer;
 
         reader.Close();
 
-        return qL;
+        return container;
     }
 }
