@@ -264,11 +264,11 @@ public class CharacterStats : MonoBehaviour {
         lastRot = transf.rotation;
 
         // The effect is placed at the hit height on the body's axis and faces away from the hit
-        // point. rotate pushes it 10 % beyond the hit point horizontally.
-        Vector3 deathEffectDirection = new Vector3(lastPos.x, hitPointPosition.y, lastPos.z);
-        Vector3 deathEffectPosition = new Vector3(hitPointPosition.x, lastPos.y, hitPointPosition.z);
-        Quaternion deathEffectRotation = Quaternion.LookRotation(lastPos - deathEffectDirection);
-        Vector3 rotate = Vector3.Scale(hitPointPosition - deathEffectDirection, new Vector3(1.1f, 1f, 1.1f));
+        // point. effectOffset pushes it 10 % beyond the hit point horizontally.
+        Vector3 bodyAxisAtHitHeight = new Vector3(lastPos.x, hitPointPosition.y, lastPos.z);
+        Vector3 hitPointAtBodyHeight = new Vector3(hitPointPosition.x, lastPos.y, hitPointPosition.z);
+        Quaternion deathEffectRotation = Quaternion.LookRotation(lastPos - bodyAxisAtHitHeight);
+        Vector3 effectOffset = Vector3.Scale(hitPointPosition - bodyAxisAtHitHeight, new Vector3(1.1f, 1f, 1.1f));
 
         foreach (Transform child in transform.root.GetComponentsInChildren<Transform>(true))
         {
@@ -291,9 +291,9 @@ public class CharacterStats : MonoBehaviour {
         switch (deathType)
         {
             case 1:
-                deathEffectPrefab.Spawn(deathEffectDirection + rotate, deathEffectRotation);
+                deathEffectPrefab.Spawn(bodyAxisAtHitHeight + effectOffset, deathEffectRotation);
                 GameObject bodyFull = deadBodyPrefab.Spawn(lastPos, lastRot);
-                Vector3 directionImpulse = lastPos - deathEffectPosition;
+                Vector3 directionImpulse = lastPos - hitPointAtBodyHeight;
                 // Impulse pushes directly away from the hit point, scaled by body mass so every
                 // body gets the same velocity change.
                 Vector3 forceVector = directionImpulse.normalized * bodyFull.GetComponent<Rigidbody>().mass * 5;
@@ -301,7 +301,7 @@ public class CharacterStats : MonoBehaviour {
                 gameObject.Recycle();
                 break;
             case 2:
-                deathEffectPrefab.Spawn(deathEffectDirection + rotate, deathEffectRotation);
+                deathEffectPrefab.Spawn(bodyAxisAtHitHeight + effectOffset, deathEffectRotation);
                 GameObject bodyWithoutHead = deadBodyPrefab.Spawn(lastPos, lastRot);
                 foreach (Transform child in bodyWithoutHead.transform.root.GetComponentsInChildren<Transform>(true))
                 {
@@ -313,7 +313,7 @@ public class CharacterStats : MonoBehaviour {
                     }
                 }
                 deadWeaponPlatform.rotation = weaponPlatform.rotation;
-                directionImpulse = lastPos - deathEffectPosition;
+                directionImpulse = lastPos - hitPointAtBodyHeight;
                 // The push stays on the ground plane (X/Z), with a tenth of the type 1 force.
                 directionImpulse = new Vector3(directionImpulse.x, 0, directionImpulse.z);
                 forceVector = directionImpulse.normalized * bodyWithoutHead.GetComponent<Rigidbody>().mass * 0.5f;

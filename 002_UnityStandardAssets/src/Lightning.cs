@@ -95,10 +95,10 @@ public class Lightning : MonoBehaviour
 
                             // Reads stats from the root, so a child collider still damages its
                             // whole character; ForceField colliders get the effect but no damage.
-                            var hittedObject = hit.collider.transform.root.GetComponent<CharacterStats>();
-                            if (hittedObject != null && hit.collider.transform.tag != "ForceField")
+                            var characterStats = hit.collider.transform.root.GetComponent<CharacterStats>();
+                            if (characterStats != null && hit.collider.transform.tag != "ForceField")
                             {
-                                    hittedObject.TakeDamage(damage, hit.point);
+                                    characterStats.TakeDamage(damage, hit.point);
                             }
                     }
             }

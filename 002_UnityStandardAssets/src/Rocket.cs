@@ -74,7 +74,7 @@ public class Rocket : MonoBehaviour {
 		Collider[] hitColliders = Physics.OverlapSphere(transform.position, explosionRadius);
 		// Root instance IDs already handled, so a character with several colliders is damaged only
 		// once.
-		List<int> hittedColliders = new List<int>();
+		List<int> hitRoots = new List<int>();
 		foreach (var hitCollider in hitColliders) {
 			bool sameRoot = false;
 			int newInstanceID = 0;
@@ -85,34 +85,34 @@ public class Rocket : MonoBehaviour {
 				newInstanceID = 0;
 			}
 
-			if (hitCollider != null && hittedColliders.Contains (newInstanceID))
+			if (hitCollider != null && hitRoots.Contains (newInstanceID))
 				sameRoot = true;
 			
 			if (hitCollider != null && !sameRoot) {
-				hittedColliders.Add (newInstanceID);
+				hitRoots.Add (newInstanceID);
 				
 				// Linear falloff from the root's distance. With radius 10 and distance 4, damage
 				// is scaled by 0.6. It is clamped at 0 because the root can lie outside the radius
 				// while its collider lies inside.
-				float dist = 1 - Vector3.Distance (hitCollider.transform.root.position, transform.position) / explosionRadius;
-				dist = Mathf.Max (0, dist);
+				float falloff = 1 - Vector3.Distance (hitCollider.transform.root.position, transform.position) / explosionRadius;
+				falloff = Mathf.Max (0, falloff);
 
-				Vector3 expPos = hitCollider.transform.root.position;
+				Vector3 rootPosition = hitCollider.transform.root.position;
 
 				Vector3 dir = hitCollider.transform.position - transform.position;
 
 				RaycastHit hit;
 				// Damage applies only if the ray first reaches the same root.
-				if (Physics.Raycast (transform.position, dir, out hit, Mathf.Infinity, layerMask) && hit.transform.root.position == expPos) {
+				if (Physics.Raycast (transform.position, dir, out hit, Mathf.Infinity, layerMask) && hit.transform.root.position == rootPosition) {
 					CharacterStats characterStats = hitCollider.transform.root.GetComponent<CharacterStats> ();
 					if (characterStats != null) {
-						characterStats.TakeDamage (damage * dist, hit.point);
+						characterStats.TakeDamage (damage * falloff, hit.point);
 					}
 				}
 			}
 		}
 
-		hittedColliders.Clear ();
+		hitRoots.Clear ();
 		// Recycling runs OnDisable, which stops the remaining coroutines, so a pending timeout
 		// cannot explode the rocket again.
 		gameObject.Recycle ();

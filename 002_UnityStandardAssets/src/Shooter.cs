@@ -104,7 +104,7 @@ public class Shooter : MonoBehaviour {
     private void createPool()
     {
         // Example: fireRate 400 gives ceil(6.67) * 2 = 14.
-        int waypoints = Mathf.CeilToInt(fireRate / 60f) * 2;
+        int shotsInTwoSeconds = Mathf.CeilToInt(fireRate / 60f) * 2;
 
         // Enemy-owned weapons get a pool three times larger.
         if (transform.root.tag == "Enemy")
@@ -119,7 +119,7 @@ public class Shooter : MonoBehaviour {
         {
             // Example: 3 bullets per shot from a player at fireRate 400 gives 3 * 3 * 1 * 14 =
             // 126, which the cap below cuts to 24.
-            poolSize = bulletsAtOnce * 3 * enemyMultyply * waypoints;
+            poolSize = bulletsAtOnce * 3 * enemyMultyply * shotsInTwoSeconds;
         }
        
         if (poolSize > 24) { poolSize = 24; }
@@ -356,8 +356,8 @@ public class Shooter : MonoBehaviour {
         {
             // Counts objects tagged "Player" against maxBulletsOnScene. OnOutOfAmmo is raised
             // whether or not a shot was fired.
-            int enemiesNumber = GameObject.FindGameObjectsWithTag("Player").Length;
-            if (enemiesNumber <= maxBulletsOnScene)
+            int playersNumber = GameObject.FindGameObjectsWithTag("Player").Length;
+            if (playersNumber <= maxBulletsOnScene)
             {
                 Shoot();
             }

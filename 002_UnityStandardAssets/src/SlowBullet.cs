@@ -84,9 +84,9 @@ public class SlowBullet : MonoBehaviour {
                 Quaternion boomDirection = Quaternion.LookRotation(-direction);
                 // The effect lands 1% beyond the bullet, away from the target. A target 10 units
                 // away puts it 0.1 units behind the bullet.
-                Vector3 BoomScale = Vector3.Scale(transform.position - spawnpoint, new Vector3(1.01f, 1.01f, 1.01f));
+                Vector3 boomOffset = Vector3.Scale(transform.position - spawnpoint, new Vector3(1.01f, 1.01f, 1.01f));
 
-                hitEffect.Spawn(spawnpoint + BoomScale, boomDirection); //spawn hitEffect
+                hitEffect.Spawn(spawnpoint + boomOffset, boomDirection); //spawn hitEffect
 
                 CharacterStats target = other.transform.root.GetComponent<CharacterStats>();  //find target's statics
 
