@@ -33,7 +33,7 @@ public class CharacterStats : MonoBehaviour {
     Slider healthSlider;
     Image healthSliderFillImage;
     GameObject healthSliderRing;
-    Image healthSliderRingFIllImage;
+    Image healthSliderRingFillImage;
 
     bool demoMode;
     bool deathAnim;
@@ -126,7 +126,7 @@ public class CharacterStats : MonoBehaviour {
                     {
                         if (child.name == "HealthBarRingFillImage")
                         {
-                            healthSliderRingFIllImage = child.gameObject.GetComponent<Image>();
+                            healthSliderRingFillImage = child.gameObject.GetComponent<Image>();
                             Debug.Log("ring founded");
                         }
                     }
@@ -367,7 +367,7 @@ public class CharacterStats : MonoBehaviour {
             healthSliderRing.gameObject.SetActive(false);
             healthSliderRing.gameObject.SetActive(true);
 
-            healthSliderRingFIllImage.fillAmount = currentHealth / maxHealth;
+            healthSliderRingFillImage.fillAmount = currentHealth / maxHealth;
         }
     }
 

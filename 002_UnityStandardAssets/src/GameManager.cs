@@ -67,7 +67,7 @@ public class GameManager : MonoBehaviour {
 	[SerializeField]
 	Text crystalsText;
 
-	string prevoiusScreen = String.Empty;
+	string previousScreen = String.Empty;
 	string shareText;
 	string currentMode;
 	string weaponButtonAmmoTextNow;
@@ -182,7 +182,7 @@ public class GameManager : MonoBehaviour {
 		// gameOver are recorded. Pause, ad, login and shortage screens never become the return
 		// target. While the value is still empty, no case matches and every screen stays hidden.
 		case "previous":
-			changeMode (prevoiusScreen);
+			changeMode (previousScreen);
 			break;
 		case "game":
 			try {
@@ -190,7 +190,7 @@ public class GameManager : MonoBehaviour {
 				gameUICanvas.enabled = true;
 			}catch{
 			}
-			prevoiusScreen = mode;
+			previousScreen = mode;
 			// Shows the tutorial once, and only once the player has crystals. The flag is saved
 			// before switching so that a crash or reload cannot show it again.
 			if (PlayerPrefs.GetInt ("TutorialShown") == 0 && CrystalsManager.getCrystalsCount () > 0) {
@@ -202,12 +202,12 @@ public class GameManager : MonoBehaviour {
 		case "orbitalsupport":
 			Time.timeScale = 0.1f;
 			orbitalSupportUI.gameObject.SetActive (true);
-			prevoiusScreen = mode;
+			previousScreen = mode;
 			break;
 		case "orbitalsupportgameover":
 			Time.timeScale = 0.1f;
 			orbitalSupportGameOverUI.gameObject.SetActive (true);
-			prevoiusScreen = mode;
+			previousScreen = mode;
 			break;
 		case "notenougth":
 			// The ad offer appears only while adCrystalsCounter is above zero. Each finished video
@@ -234,7 +234,7 @@ public class GameManager : MonoBehaviour {
 			gameOverUI.gameObject.SetActive (true);
 
 			GameOverHandler ();
-			prevoiusScreen = mode;
+			previousScreen = mode;
 			break;
 		case "pause":
 			Time.timeScale = 0.0001f;

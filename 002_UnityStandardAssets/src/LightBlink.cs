@@ -4,7 +4,7 @@ using System.Collections;
 public class LightBlink : MonoBehaviour 
 {
 	 private float blinkSpeed = 1;
-	 private float llightOnIntensity = 1;
+	 private float lightOnIntensity = 1;
 	 /// <summary>
 	 /// Left at the float default of 0, so the off phase turns the light fully dark.
 	 /// </summary>
@@ -39,7 +39,7 @@ public class LightBlink : MonoBehaviour
 			  		yield return 0;
 				}
 				
-				GetComponent<Light>().intensity = llightOnIntensity;
+				GetComponent<Light>().intensity = lightOnIntensity;
 				
 				waitTime = 0;
 				while(waitTime < blinkSpeed)

@@ -43,7 +43,7 @@ public class MenuManager : MonoBehaviour
     private int playerModelSnap;
     private string currentMode;
     private string currentProduct;
-    private string prevoiusScreen = string.Empty;
+    private string previousScreen = string.Empty;
     private Image lockedImg;
     private Image unlockedImg;
     public int rewardQty = 250;
@@ -175,17 +175,17 @@ public class MenuManager : MonoBehaviour
         switch (mode)
         {
            
-            // Recursing on prevoiusScreen is safe because prevoiusScreen is only ever set to
+            // Recursing on previousScreen is safe because previousScreen is only ever set to
             // "menu", "levels" or "cyberspheres", never to "previous".
             case "previous":
-                changeMode(prevoiusScreen);
+                changeMode(previousScreen);
                 break;
             case "menu":
                 menuUI.gameObject.SetActive(true);
                 // Only these three modes are recorded as the return target. Popups such as unlock,
                 // noad and getcrystals are not recorded, so "previous" always leads back to a main
                 // screen.
-                prevoiusScreen = mode;
+                previousScreen = mode;
                 // The signed-in panel is refreshed whenever the menu opens, because authentication
                 // may have changed elsewhere.
                 gpSignedInPanel.GetComponent<Canvas>().enabled = GooglePlayGames.PlayGamesPlatform.Instance.IsAuthenticated();
@@ -193,7 +193,7 @@ public class MenuManager : MonoBehaviour
             case "levels":
                 levelsUI.gameObject.SetActive(true);
                 prepareLevelsList();
-                prevoiusScreen = mode;
+                previousScreen = mode;
                 Resources.UnloadUnusedAssets();
 
                 break;
@@ -222,7 +222,7 @@ public class MenuManager : MonoBehaviour
                 break;
             case "cyberspheres":
                 cybersphereSelectUI.gameObject.SetActive(true);
-                prevoiusScreen = mode;
+                previousScreen = mode;
                 break;
 
         }
@@ -524,7 +524,7 @@ public class MenuManager : MonoBehaviour
 
         // A gain while on a popup, such as a reward received on getcrystals, returns to the last
         // main screen.
-        if (currentMode != prevoiusScreen && changeCount>0)
+        if (currentMode != previousScreen && changeCount>0)
         {
             changeMode("previous");
         }
