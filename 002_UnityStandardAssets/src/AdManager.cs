@@ -16,7 +16,7 @@ public class AdManager : MonoBehaviour
     public delegate void videoAdShowSkipped();
     public static event videoAdShowFinished onVideoAdShowFinished;
     public static event videoAdShowFailed onVideoAdShowFailed;
-    public static event videoAdShowFailed onVideoAdShowSkipped;
+    public static event videoAdShowSkipped onVideoAdShowSkipped;
 
     private int attemptNumber;
     /// <summary>
@@ -31,7 +31,7 @@ public class AdManager : MonoBehaviour
     private bool chartBoostVideoAdActive;
     private bool chartBoostVideoAdDisplayed;
     private bool chartBoostVideoAdLoadFailed;
-    private bool chartBoostVideoAdCmpleted;
+    private bool chartBoostVideoAdCompleted;
 
     public int rewardQty = 250;
     public string zoneId;
@@ -107,7 +107,7 @@ public class AdManager : MonoBehaviour
         chartBoostVideoAdActive = true;
         chartBoostVideoAdDisplayed = false;
         chartBoostVideoAdLoadFailed = false;
-        chartBoostVideoAdCmpleted = false;
+        chartBoostVideoAdCompleted = false;
 
         videoCompleted = false;
         ShowUnityAd();
@@ -142,13 +142,13 @@ public class AdManager : MonoBehaviour
         return tryToShowAd;
     }
 
-    void didCompleteRewardedVideo(CBLocation location, int i)
+    void didCompleteRewardedVideo(CBLocation location, int reward)
     {
-        if (!chartBoostVideoAdCmpleted)
+        if (!chartBoostVideoAdCompleted)
         {
             videoCompleted = true;
             if (testMode) { testText.text += "\n didCompleteRewardedVideo"; }
-            chartBoostVideoAdCmpleted = true;
+            chartBoostVideoAdCompleted = true;
         }
     }
 
@@ -243,7 +243,7 @@ public class AdManager : MonoBehaviour
         chartBoostVideoAdActive = true;
         chartBoostVideoAdDisplayed = false;
         chartBoostVideoAdLoadFailed = false;
-        chartBoostVideoAdCmpleted = false;
+        chartBoostVideoAdCompleted = false;
 
         cachingAds = false;
         cooldown = false;
