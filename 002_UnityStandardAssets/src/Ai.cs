@@ -348,7 +348,6 @@ public class Ai : MonoBehaviour
         // 1000 means nothing was found. Objects 1000 or more away are never picked, even inside
         // scanRadius, and this object is never picked.
         targetDistance = 1000f;
-        targets = null;
         target = null;
 
         targets = GameObject.FindGameObjectsWithTag(tag);
@@ -367,7 +366,7 @@ public class Ai : MonoBehaviour
 
         if (targetDistance < 1000f)
         {
-            return target.gameObject.transform;
+            return target.transform;
         }
         else
         {

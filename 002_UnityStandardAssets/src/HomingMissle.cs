@@ -146,7 +146,6 @@ public class HomingMissle : MonoBehaviour {
     Transform findNewTarget() {
         // 30 is the real lock range: anything farther is never returned, even inside scanRadius.
         targetDistance = 30f;
-        targets = null;
         targets = GameObject.FindGameObjectsWithTag(targetTag);
         foreach (GameObject go in targets) {
             if (Vector3.Distance(go.transform.position, transform.position) < scanRadius) {
@@ -158,7 +157,7 @@ public class HomingMissle : MonoBehaviour {
             }
         }
         if (targetDistance < 30f)
-            return (target.gameObject.transform);
+            return target.transform;
         else return null;
     }
 
@@ -166,7 +165,6 @@ public class HomingMissle : MonoBehaviour {
         // Hits within the first 0.1 s of flight recycle the missile with no effect or damage.
         if (lifetime > 0.1f) {
             explosionEffect.Spawn(this.transform.position, this.transform.rotation);
-            colliders = null;
             colliders = Physics.OverlapSphere(this.transform.position, explosionRadius);
             maxHits = 5;
             hits = 0;
@@ -174,13 +172,13 @@ public class HomingMissle : MonoBehaviour {
             // without CharacterStats. Several colliders on one root each count and each deal
             // damage.
             foreach (Collider col in colliders) {
-                if (col.transform.root.GetComponent<Transform>().tag == targetTag & hits < maxHits) {
+                if (col.transform.root.tag == targetTag & hits < maxHits) {
                     // Linear falloff by the root's distance. Example: radius 10 at distance 4
                     // gives 0.6 of damage.
                     float dmgReductionMulti = 1 - (Vector3.Distance(col.transform.root.position, transform.position) / explosionRadius);
                     dmgReductionMulti = Mathf.Max(0f, dmgReductionMulti);
                     CharacterStats characterStats = col.transform.root.GetComponent<CharacterStats>();
-                    if (characterStats != null && col.GetComponent<Collider>().tag != "ForceField") {
+                    if (characterStats != null && col.tag != "ForceField") {
                         characterStats.TakeDamage(damage * dmgReductionMulti, this.transform.position);
                     }
                     hits++;

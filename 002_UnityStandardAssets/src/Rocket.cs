@@ -79,7 +79,7 @@ public class Rocket : MonoBehaviour {
 			bool sameRoot = false;
 			int newInstanceID = 0;
 			try {
-				newInstanceID = hitCollider.transform.root.GetComponent<Transform>().GetInstanceID();
+				newInstanceID = hitCollider.transform.root.GetInstanceID();
 			}
 			catch {
 				newInstanceID = 0;

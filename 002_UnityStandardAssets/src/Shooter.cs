@@ -262,10 +262,10 @@ public class Shooter : MonoBehaviour {
                     shootLight = child.GetComponent<Light>();
                     break;
                 case "BarrelEnd":
-                    barrelEndTransform = child.GetComponent<Transform>();
+                    barrelEndTransform = child;
                     break;
                 case "ShellOut":
-                    shellOutTransform = child.GetComponent<Transform>();
+                    shellOutTransform = child;
                     break;
                 case "BulletStatic":
                     bulletStatic = child.gameObject;
@@ -447,8 +447,7 @@ public class Shooter : MonoBehaviour {
       // speed, and with neither the result is 0.
       try
         {
-            Rocket r = bulletPrefab.GetComponent<Rocket>();
-            shellSpeed = r.shellSpeed;
+            shellSpeed = bulletPrefab.GetComponent<Rocket>().shellSpeed;
         }
       catch
         {
@@ -457,8 +456,7 @@ public class Shooter : MonoBehaviour {
 
       try
         {
-            SlowBullet sb = bulletPrefab.GetComponent<SlowBullet>();
-            shellSpeed = sb.shellSpeed;
+            shellSpeed = bulletPrefab.GetComponent<SlowBullet>().shellSpeed;
         }
         catch
         {
