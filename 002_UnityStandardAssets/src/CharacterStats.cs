@@ -325,8 +325,7 @@ public class CharacterStats : MonoBehaviour {
         // setPower.
         if (bonusSpowner != null && !demoMode)
         {
-            GameObject bonusSpowner1 = bonusSpowner.Spawn(lastPos, lastRot);
-            bonusSpowner1.GetComponent<Bonus_Spawner>().setPower(power); 
+            bonusSpowner.Spawn(lastPos, lastRot).GetComponent<Bonus_Spawner>().setPower(power);
         }
 
         if (transform.root.name == "Player" && gameManager != null)

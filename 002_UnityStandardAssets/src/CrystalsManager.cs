@@ -55,7 +55,7 @@ public class CrystalsManager : MonoBehaviour {
 
     public int instanceGetCrystalsCount()
     {
-        return PlayerPrefs.GetInt("CrystalsCount"); ;
+        return PlayerPrefs.GetInt("CrystalsCount");
     }
 
     public static CrystalsManager Instance

@@ -49,7 +49,6 @@ public class DeadBodyLifetime : MonoBehaviour {
 			plifetime += Time.deltaTime;
 			yield return 0;
 		}
-		allChildren = null;
 		allChildren = GetComponentsInChildren<Transform>();
 		foreach (Transform child in allChildren)
 		{

@@ -279,7 +279,6 @@ public class Director : MonoBehaviour
 			for (int i = 0; i < spawners.Count; i++) 
 			{
 				enemyPrefab = spawners [i].GetComponent<Spawner> ().getEnemyPrefab ();
-				shooters = null;
 				shooters = enemyPrefab.transform.GetComponentsInChildren<Shooter> ();
 				if (shooters != null)
 				{

@@ -27,7 +27,7 @@ public class PlayerSpawner : MonoBehaviour{
 		}
 		// Defaults to 0 when nothing is saved, and must index into models.
 		int activeModel = PlayerPrefs.GetInt("ActivePlayerModel", 0);
-		GameObject newPlayerModel = Instantiate(models[activeModel], transform.position, transform.rotation) as GameObject;
+		GameObject newPlayerModel = Instantiate(models[activeModel], transform.position, transform.rotation);
 		var ai = newPlayerModel.GetComponent<Ai>();
 		if(ai != null){
 			// Demo mode lets Ai drive the model; otherwise PlayerController does.

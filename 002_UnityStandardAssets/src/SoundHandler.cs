@@ -34,8 +34,8 @@ public class SoundHandler : MonoBehaviour {
         // The music is expected on an AudioSource attached to "Main Camera".
         musicSource = GameObject.Find("Main Camera").GetComponent<AudioSource>();
         
-        enableSounds = (PlayerPrefs.GetInt(ENABLE_SOUNDS, 1) > 0) ? true : false;  //default mode with sound (clicks and animations sounds)
-        enableMusic = (PlayerPrefs.GetInt(ENABLE_MUSIC, 1) > 0) ? true : false;  //default mode with music
+        enableSounds = PlayerPrefs.GetInt(ENABLE_SOUNDS, 1) > 0;  //default mode with sound (clicks and animations sounds)
+        enableMusic = PlayerPrefs.GetInt(ENABLE_MUSIC, 1) > 0;  //default mode with music
 
         if (MusicToggle != null)
         {
