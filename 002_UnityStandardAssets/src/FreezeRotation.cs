@@ -7,8 +7,8 @@ public class FreezeRotation : MonoBehaviour {
 
 	void OnEnable () 
 	{
-		// The search includes inactive children; without a child named "WeaponPlatform", line 473
-		// throws.
+		// The search includes inactive children; without a child named "WeaponPlatform", reading
+		// its rotation below throws.
 		foreach (Transform child in transform.root.GetComponentsInChildren<Transform>(true)) 
 		{
 			if (child.name == "WeaponPlatform") 
