@@ -1,4 +1,4 @@
-// The level's jobs (10-18) and the rules they rest on, played through the example's scenes.
+// The level's jobs and the rules they rest on, played through the example's scenes.
 using System.Linq;
 using GooglePlayGames;
 using UnityEngine;
@@ -61,7 +61,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void Job10_Waves()
+	public void Waves()
 	{
 		Level(2);
 		Assert.True(Logged("Next wave1!   Max count is: 4   max power is: 10   enemy tier is: 2   spawn position count is: 2"));
@@ -99,7 +99,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void Job11_PlayerControl()
+	public void PlayerControl()
 	{
 		Level(1, quiet: true);
 		// Fire released within the start delay: the weapon does not fire on its own later.
@@ -140,7 +140,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void Job12_Weapons()
+	public void Weapons()
 	{
 		Level(1, quiet: true);
 		// Weapon 1 fans its one bullet evenly: it still flies straight at the target.
@@ -186,7 +186,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void Job13_Enemies()
+	public void Enemies()
 	{
 		Level(1, quiet: true);
 		// Circling a target in range: the points lie on the ground around it...
@@ -231,7 +231,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void Job14_DeathScoreLoot()
+	public void DeathScoreLoot()
 	{
 		Level(1, quiet: true);
 		var e = Dummy(3, Ahead);
@@ -257,7 +257,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void Job15_OrbitalSupport()
+	public void OrbitalSupport()
 	{
 		var s = NearDeath(2);
 		GM.Repair();
@@ -275,7 +275,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void Job16_Screens()
+	public void Screens()
 	{
 		PlayerPrefs.SetInt("CrystalsCount", 1);
 		Host.Start(1);
@@ -327,7 +327,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void Job17_EffectsAndCameras()
+	public void EffectsAndCameras()
 	{
 		Level(1);
 		var cam = GameObject.Find("Main Camera").transform;
@@ -396,7 +396,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void Job18_DebugHelpers()
+	public void DebugHelpers()
 	{
 		Level(1);
 		Assert.True(Logged("Found: Main Camera"));

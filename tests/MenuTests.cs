@@ -37,7 +37,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job01_Start()
+	public void Startup()
 	{
 		PlayerPrefs.SetInt("GPautologin", 1);
 		Host.Start(0);
@@ -62,7 +62,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job02_Levels()
+	public void Levels()
 	{
 		var menu = Menu(4);
 		menu.changeMode("levels");
@@ -100,7 +100,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job03_Spheres()
+	public void Spheres()
 	{
 		var menu = Menu(2);
 		menu.changeMode("cyberspheres");
@@ -136,7 +136,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job04_Crystals()
+	public void CrystalBalance()
 	{
 		Menu(4);
 		Assert.Equal("4", Text("CrystalCoutText"));
@@ -159,7 +159,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job05_RewardedVideo()
+	public void RewardedVideo()
 	{
 		var menu = Menu();
 		menu.changeMode("getcrystals");
@@ -193,7 +193,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job06_PlayGames()
+	public void PlayGames()
 	{
 		var menu = Menu();
 		Assert.False(Find<Canvas>("GPSignedInPanel").enabled);
@@ -221,7 +221,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job07_SoundSettingsSaved()
+	public void SoundSettingsSaved()
 	{
 		var menu = Menu();
 		Assert.True(Find<Toggle>("MusicToggle").isOn);
@@ -245,7 +245,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job08_TextsInSystemLanguage()
+	public void TextsInSystemLanguage()
 	{
 		CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
 		Menu();
@@ -260,7 +260,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job09_RateAndExit()
+	public void RateAndExit()
 	{
 		var menu = Menu();
 		menu.Rate();
