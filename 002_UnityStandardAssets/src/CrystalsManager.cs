@@ -18,10 +18,10 @@ public class CrystalsManager : MonoBehaviour {
 
     void OnEnable()
     {
-        findElements();
+        loadCrystalsCount();
     }
 
-    void findElements()
+    void loadCrystalsCount()
     {
         if (PlayerPrefs.HasKey("CrystalsCount"))
         {
@@ -83,7 +83,7 @@ public class CrystalsManager : MonoBehaviour {
     }
     public static void Initialise()
     {
-        Instance.findElements();
+        Instance.loadCrystalsCount();
     }
 
     public static void changeCrystalsCount(int count)

@@ -34,10 +34,10 @@ public class SoundManager : MonoBehaviour
 	
 	public static void testMessage(string msg)
 	{
-		Instance.PlayMusicInternal(msg);
+		Instance.LogMessage(msg);
 	}
 	
-	void PlayMusicInternal(string msg)
+	void LogMessage(string msg)
 	{
 		Debug.Log(msg);
 	}
