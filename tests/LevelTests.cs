@@ -183,6 +183,12 @@ public class LevelTests : GameTest
 		Assert.Same(bullet.gameObject, plasma.Spawn(near.transform.position, Quaternion.identity));
 		Host.Run(0.1f);
 		Assert.Equal(near.maxHealth, near.currentHealth);
+
+		// The tier-3 robot's homing missile, launched beside the player and heading past it, turns and hits it.
+		float health = Stats.currentHealth;
+		Object.Instantiate(Scenes.Enemies[2].GetComponentInChildren<Shooter>().getBullet(), Player.transform.position + new Vector3(6, 0, 0), Quaternion.identity);
+		Host.Run(2);
+		Assert.True(Stats.currentHealth < health);
 	}
 
 	[Fact]

@@ -125,7 +125,7 @@ public class HomingMissle : MonoBehaviour {
 
     IEnumerator coolDown() {
         changeDirectionCooldown = true;
-        coolDownTime = 0f;
+        coolDownTime = 0.3f;
         while (coolDownTime < maxCoolDownTime) {
             coolDownTime += Time.deltaTime;
             yield return 0;
